@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using System.IO;
-using QuataTro.Ccs.CcsInterface;
 using QuataTro.Alarms;
 using QuataTro.Automation;
 using QuataTro.Util;

@@ -216,7 +216,7 @@ namespace QuataTro.Config.Symbols
 			
 			foreach (IPlantArea pa in searchcollection)
 			{
-				if (SearchResultsEx.SearchString(searchText, pa.Name, howTo, options, true, ref stopbecausefoundone))
+				if (SearchResultsEx.SearchString(searchText, pa.Name, howTo, options, true, out stopbecausefoundone))
 				{
 					resultcollection.Add(pa);
 				}

@@ -333,7 +333,7 @@ namespace QuataTro.Config.Symbols
 						// The list only gets changed if it is not already a block reference
 						if (nameHandle != null && nameHandle.OwnerList != null)
 						{
-							name = nameHandle.Name + "." + variable.Name;
+							name = nameHandle.iName + "." + variable.Name;
 						}
 						else
 						{
@@ -361,7 +361,7 @@ namespace QuataTro.Config.Symbols
 							&& nameHandle2.OwnerList != null
 							&& last != null)
 						{
-							name = last.Name + "." + variable.Name;
+							name = last.iName + "." + variable.Name;
 						}
 						else
 						{

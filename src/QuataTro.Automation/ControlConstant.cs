@@ -1,0 +1,9 @@
+namespace QuataTro.Automation
+{
+	public enum ControlConstant
+	{
+		None,
+		ControlConstant,
+		ControlConstantNoAccess
+	}
+}

@@ -1,0 +1,8 @@
+namespace QuataTro.Automation
+{
+	public enum DeadbandDefinition
+	{
+		EngineeringUnits,
+		PercentOfRange
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace QuataTro.Automation
+{
+	public interface IDeviceInfo
+	{
+		ComponentType DeviceType { get; }
+		string Name { get; }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace QuataTro.Automation
+{
+	public interface IModifiable
+	{
+		PropertyModifiableInfo GetPropertyModifiableInfo(string propName, bool authorizeModify);
+	}
+}

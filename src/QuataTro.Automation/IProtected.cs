@@ -1,0 +1,9 @@
+using System;
+
+namespace QuataTro.Automation
+{
+	public interface IProtected
+	{
+		bool CanAccess(AccessRight right, bool authorize);
+	}
+}

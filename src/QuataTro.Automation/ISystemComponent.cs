@@ -1,0 +1,9 @@
+using System;
+
+namespace QuataTro.Automation
+{
+	public interface ISystemComponent
+	{
+		void LoadAllDemandLoadObjects(ref bool loaded);
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections;
+
+namespace QuataTro.Automation
+{
+	public interface IUndoRecordMultiple : IUndoRecord
+	{
+		IList UndoRecords { get; }
+	}
+}

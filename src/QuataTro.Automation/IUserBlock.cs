@@ -1,0 +1,8 @@
+using System;
+
+namespace QuataTro.Automation
+{
+	public interface IUserBlock
+	{
+	}
+}

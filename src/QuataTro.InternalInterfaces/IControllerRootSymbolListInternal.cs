@@ -1,0 +1,10 @@
+using System;
+using QuataTro.Automation;
+
+namespace QuataTro.InternalInterfaces
+{
+	public interface IControllerRootSymbolListInternal
+	{
+		ISystem TheSystem { get; }
+	}
+}
