@@ -76,11 +76,16 @@ namespace QuataTro.Automation
 			return false;
 		}
 
-		/// <summary>Parses a literal written in the invariant culture; throws when it is not one of this type.</summary>
+		/// <summary>
+		/// Parses a literal written in the invariant culture; throws when it is not one of this type.
+		/// A blank literal is the type's default value (false or 0).
+		/// </summary>
 		public object ParseInvariantValue(string invariantValue)
 		{
 			CultureInfo inv = CultureInfo.InvariantCulture;
 			string s = invariantValue == null ? "" : invariantValue.Trim();
+			if (s.Length == 0 && m_Type != Undefined && TypeEnum != Types.ANY)
+				s = TypeEnum == Types.BOOL ? "false" : "0";
 			switch (m_Type == Undefined ? Types.ANY : TypeEnum)
 			{
 				case Types.BOOL:
