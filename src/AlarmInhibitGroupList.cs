@@ -156,6 +156,7 @@ namespace QuataTro.Config.Symbols
         
         public void CopyTo(IAlarmInhibitGroupContainer[] array, int arrayIndex)
         {
+            m_AlarmInhibitGrpContainers.Values.CopyTo(array, arrayIndex);
         }
         #endregion
 

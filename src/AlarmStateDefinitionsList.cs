@@ -165,6 +165,7 @@ namespace QuataTro.Config.Symbols
        
         public void CopyTo(IAlarmStateDefinition[] array, int arrayIndex)
         {
+            m_AlarmStateDefinitons.Values.CopyTo(array, arrayIndex);
         }
         #endregion
 
