@@ -425,8 +425,8 @@ namespace QuataTro.Config.Symbols
 			string newValue; 
 			if(SearchResults.ReplaceString(SoundReference, out newValue, toBeReplaced, toReplaceWith, howTo, options))
 			{
-				SoundReference = newValue;
 				((UndoRecord_PropertyChange) undoRecord).AddChangedValue("SoundReference", SoundReference, newValue, GetPropertyModifiableInfo("SoundReference",false).ChangeLevel);
+				SoundReference = newValue;
 				// The reported effect is the larger of the base result and the SoundReference
 				// change level, compared as integers.
 				changeEffect = (ChangeEffectLevel) System.Math.Max((int) changeEffect, (int) GetPropertyModifiableInfo("SoundReference",false).ChangeLevel);

@@ -268,7 +268,7 @@ namespace QuataTro.Config.Symbols
 		{
 			bool found = base.Replace(toBeReplaced, toReplaceWith, howTo, options, results,
 			 out undoRecord, out changeEffect);
-			foreach(ISymbol symbol in this)
+			foreach(ISymbol symbol in new ArrayList(this))
 			{
 				ILocatable locatableSymbol = symbol as ILocatable;
 				ChangeEffectLevel childChangeEffect;

@@ -2,7 +2,7 @@ using System;
 
 namespace QuataTro.Automation
 {
-	public interface IHmiResources : IXmlSerialize
+	public interface IHmiResources : IXmlSerialize, ILocatable
 	{
 		IHmiResource Add(IHmiResource hmiResource);
 		IHmiResource Add(string name);
