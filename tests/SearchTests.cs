@@ -38,7 +38,7 @@ namespace QuataTro.Config.Symbols.Tests
 			return results.ToArray();
 		}
 
-		private static void AssertSame(object[] expected, object[] actual)
+		private static void AssertFound(object[] expected, object[] actual)
 		{
 			Assert.Equal(expected.Length, actual.Length);
 			foreach (object o in expected)
@@ -56,35 +56,38 @@ namespace QuataTro.Config.Symbols.Tests
 			AddSymbol(root, "Valve", "", "0");
 			Variable speed = new Variable("PumpSpeed", DataType.INT, "0");
 			root.Add(speed);
-			AddSymbol(root, "Heater", "", "Pump");
+			Symbol heater = AddSymbol(root, "Heater", "", "Pump");
+			Variable flow = new Variable("Flow", DataType.INT, "0");
+			root.Add(flow);
+			((IVariable)flow).PlantArea = "PumpHouse";
 
-			AssertSame(new object[] { pump, speed, root["Heater"] }, Found(root, "pump", SearchOptions.None));
-			AssertSame(new object[] { pump, fan, speed, root["Heater"] }, Found(root, "PUMP", SearchOptions.DESCRIPTION));
+			AssertFound(new object[] { pump, speed, heater, flow }, Found(root, "pump", SearchOptions.None));
+			AssertFound(new object[] { pump, fan, speed, heater, flow }, Found(root, "PUMP", SearchOptions.DESCRIPTION));
 
 			AlarmClasses classes = (AlarmClasses)m_Sys.AlarmClasses;
 			IAlarmClass trip = classes.Add("PumpTrip");
-			AssertSame(new object[] { trip }, Found(classes, "pump", SearchOptions.None));
+			AssertFound(new object[] { trip }, Found((ILocatable)m_Sys.AlarmClasses, "pump", SearchOptions.None));
 
 			FormatSpecificationSetList sets = (FormatSpecificationSetList)m_Sys.FormatSpecificationSets;
 			IFormatSpecificationSet set = sets.Add("Pump units");
-			IFormatSpecification flow = set.Add("PumpFlow", "Metric", "l/s", 0, 100, 1);
+			IFormatSpecification pumpFlow = set.Add("PumpFlow", "Metric", "l/s", 0, 100, 1);
 			set.Add("Level", "English", "ft", 0, 30, 1);
-			AssertSame(new object[] { set, flow }, Found(sets, "pump", SearchOptions.None));
+			AssertFound(new object[] { set, pumpFlow }, Found((ILocatable)m_Sys.FormatSpecificationSets, "pump", SearchOptions.None));
 
 			PlantAreas areas = (PlantAreas)m_Sys.PlantAreas;
 			IPlantArea plant = areas.Areas.Add("Plant", null);
 			IPlantArea house = plant.Areas.Add("PumpHouse", plant);
-			AssertSame(new object[] { house }, Found(areas, "pump", SearchOptions.None));
+			AssertFound(new object[] { house }, Found((ILocatable)m_Sys.PlantAreas, "pump", SearchOptions.None));
 
 			HmiResources resources = (HmiResources)m_Sys.HmiResources;
 			IHmiResource panel = resources.Add(new HmiResource(resources, "PumpPanel"));
 			resources.Add(new HmiResource(resources, "Overview"));
-			AssertSame(new object[] { panel }, Found((ILocatable)resources, "pump", SearchOptions.None));
+			AssertFound(new object[] { panel }, Found(m_Sys.HmiResources, "pump", SearchOptions.None));
 
 			SoundListContainer sounds = (SoundListContainer)m_Sys.SoundListContainer;
 			ISoundDefinition horn = AddSound(sounds, "PumpHorn");
 			AddSound(sounds, "Bell");
-			AssertSame(new object[] { horn }, Found(sounds, "pump", SearchOptions.None));
+			AssertFound(new object[] { horn }, Found((ILocatable)m_Sys.SoundListContainer, "pump", SearchOptions.None));
 		}
 
 		private static ISoundDefinition AddSound(SoundListContainer sounds, string name)
