@@ -375,12 +375,12 @@ namespace QuataTro.Config.Symbols
 				return info;
 			}
 
-			// The table entries are shared by all symbols, so an entry is cloned before it is
-			// changed. Otherwise one symbol's settings would leak into all the others.
+			// Granted access makes a ModeOnly entry editable (READ_WRITE). The shared table entry
+			// is cloned first, so one symbol's settings do not leak into all the others.
 			if (info.Modifiable == Modifiable.ModeOnly && CanAccess(info.Access, authorizeModify))
 			{
 				info = info.Clone();
-				info.Modifiable = Modifiable.ReadOnly;
+				info.Modifiable = Modifiable.READ_WRITE;
 			}
 
 			if (info.PropertyName == "DataType")

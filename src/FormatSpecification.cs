@@ -440,12 +440,12 @@ namespace QuataTro.Config.Symbols
                 info.CustomTypeConverter = new StringSelectConverterWithGetChoiceHandler(new GetStringChoicesHandler(OnGetFormatSpecSetNames), true);
             }
 
-            // Entries that are AssumeYes are cloned before being changed, so the shared static
-            // entry keeps its value.
+            // An AssumeYes entry becomes editable (Yes) when access is granted. It is cloned
+            // before being changed, so the shared static entry keeps its value.
             if (info.Modifiable == Modifiable.AssumeYes && CanAccess(info.Access,authorizeModify))
             {
                 info = info.Clone();
-                info.Modifiable = Modifiable.No;
+                info.Modifiable = Modifiable.Yes;
             }
 
 
