@@ -12,6 +12,11 @@ namespace QuataTro.Config.Symbols.Tests
 {
 	public class SymbolModelTests
 	{
+		private class ComboDevice : StubDevice, IComboDevice
+		{
+			public ComboDevice(StubSystem system) : base(system, "Combo") {}
+		}
+
 		private static StubDevice NewDevice()
 		{
 			return new StubSystem("Sys", Path.GetTempPath()).AddDevice("C1");
@@ -143,16 +148,19 @@ namespace QuataTro.Config.Symbols.Tests
 		}
 
 		[Fact]
-		public void RefusedRenameLeavesTheName()
+		public void VariableRenameRunsUnderTheAccessCheck()
 		{
 			StubDevice device = NewDevice();
-			Symbol a = new Symbol("A");
+			Variable a = new Variable("A", DataType.INT);
 			device.RootList.Add(a);
-			device.GrantedRights.Remove(AccessRight.Edit);
+			Assert.IsType<Variable.RenamePropertyModifiableInfo>(a.GetPropertyModifiableInfo("Name", true));
+			((ISymbol)a).Name = "B";
+			Assert.Same(a, device.RootList["B"]);
 
-			Assert.Equal(ExceptionResources.PropertyNotModifiable, BaseText(() => ((ISymbol)a).Name = "B"));
-			Assert.Equal("A", a.iName);
-			Assert.Same(a, device.RootList["A"]);
+			device.GrantedRights.Remove(AccessRight.Edit);
+			Assert.Equal(ExceptionResources.PropertyNotModifiable, BaseText(() => ((ISymbol)a).Name = "C"));
+			Assert.Equal("B", a.iName);
+			Assert.Same(a, device.RootList["B"]);
 		}
 
 		// J4
@@ -312,6 +320,10 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(1.0, flag.NumValue);
 			Assert.Equal("true", flag.StringValue);
 			Assert.Equal(Modifiable.Create, flag.GetPropertyModifiableInfo("BoolValue", true).Modifiable);
+			Assert.True(flag.GetPropertyModifiableInfo("PromptForInput", true).Visible);
+			ComboDevice combo = new ComboDevice(new StubSystem("Sys", Path.GetTempPath()));
+			combo.RootList.Add(flag);
+			Assert.False(flag.GetPropertyModifiableInfo("PromptForInput", true).Visible);
 
 			attrs.Remove("a");
 			Assert.Null(owner["Attrs"]);
