@@ -392,9 +392,9 @@ namespace QuataTro.Config.Symbols
 					// even when the exception follows.
 					XmlImportObjectRenameEvent.AddToList(reader.ContextHints, name, newName, variable);
 					PropertyModifiableInfo info = variable.GetPropertyModifiableInfo("Name", false);
-					// A variable whose Name is modifiable through a link cannot be renamed here
-					// and fails the import.
-					if (info != null && info.Modifiable != Modifiable.No)
+					// A variable whose Name cannot be modified (it is linked) cannot be renamed
+					// here and fails the import.
+					if (info != null && info.Modifiable == Modifiable.No)
 						throw new GEException(ExceptionResources.GlobalVariableNotUniqueLinked);
 					variable.Name = newName;
 					return true;

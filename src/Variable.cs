@@ -4905,9 +4905,7 @@ namespace QuataTro.Config.Symbols
 
             if (iEgdStatusVariable)
             {
-                // The attribute is written as "EgddStatusVariable", but ImportXmlAttributes reads
-                // "EgdStatusVariable".
-                writer.WriteAttr("EgddStatusVariable", EgdStatusVariable);
+                writer.WriteAttr(EgdStatusVariable, iEgdStatusVariable);
             }
 
             if (iDataType != DataType.BOOL && this.iAlarmDefinition != "Not Alarmed")

@@ -40,7 +40,8 @@ namespace QuataTro.Util
 		public static void WriteToFile(IXmlSerialize source, string fileName, XmlOptions options)
 		{
 			string path = options == XmlOptions.Direct ? fileName : fileName + ".tmp";
-			using (XmlTextWriterEx writer = new XmlTextWriterEx(new StreamWriter(path, false, new UTF8Encoding(false)), false))
+			using (StreamWriter file = new StreamWriter(path, false, new UTF8Encoding(false)))
+			using (XmlTextWriterEx writer = new XmlTextWriterEx(file, false))
 			{
 				writer.Export(source, ElementName(source));
 			}
