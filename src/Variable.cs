@@ -2195,15 +2195,14 @@ namespace QuataTro.Config.Symbols
                     }
                     else if (this.ConnectionIndex != -1)
                     {
-                        // A connection with an element index always makes validation fail. An
-                        // error is reported only when this variable's array length is below 0 or
-                        // above 1.
+                        // A connection with an element index fails validation only when this
+                        // variable's array length is below 0 or above 1; the error is then reported.
                         if (this.iArrayLength < 0 || this.iArrayLength > 1)
                         {
                             bldContext.ReportError(Location, ErrorType.Severe,
                                 string.Format(SymbolConfigResources.ArrayConnectionsCantHaveIndex, iName, connectedVar.iName));
+                            ret = false;
                         }
-                        ret = false;
                     }
                     if (ConnectionIndex > -1 && ConnectionIndex >= connectedVar.iArrayLength)
                     {
