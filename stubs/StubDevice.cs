@@ -8,7 +8,7 @@ using QuataTro.InternalInterfaces;
 namespace QuataTro.Config.Symbols.Stubs
 {
 	/// <summary>A controller with its own granted rights, EGD pages and root symbol list.</summary>
-	public class StubDevice : IDevice, ISystemComponent, IDeviceInfo, IEgdConfig
+	public class StubDevice : IDevice, ISystemComponent, IDeviceInfo, IEgdConfig, IDeviceInternal
 	{
 		private readonly StubSystem m_System;
 		private readonly string m_Name;
@@ -20,6 +20,7 @@ namespace QuataTro.Config.Symbols.Stubs
 			GrantedRights = new HashSet<AccessRight>((AccessRight[])Enum.GetValues(typeof(AccessRight)));
 			ProducedPages = new List<string>();
 			RootList = new DeviceRootSymbolList(this);
+			SupportsAnalogAlarms = true;
 		}
 
 		/// <summary>The rights the user has on this device now; CanAccess answers from them.</summary>
@@ -27,6 +28,9 @@ namespace QuataTro.Config.Symbols.Stubs
 
 		/// <summary>The EGD pages this controller produces.</summary>
 		public List<string> ProducedPages { get; private set; }
+
+		/// <summary>Whether the controller has analog alarms; it has unless its user says not.</summary>
+		public bool SupportsAnalogAlarms { get; set; }
 
 		/// <summary>The device's root symbol list.</summary>
 		public RootSymbolList RootList { get; private set; }

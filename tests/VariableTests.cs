@@ -25,19 +25,6 @@ namespace QuataTro.Config.Symbols.Tests
 			}
 		}
 
-		/// <summary>A controller of the host tool's kind that supports analog alarms.</summary>
-		private class AnalogDevice : StubDevice, IDeviceInternal
-		{
-			public AnalogDevice(StubSystem system) : base(system, "D")
-			{
-			}
-
-			public bool SupportsAnalogAlarms
-			{
-				get { return true; }
-			}
-		}
-
 		private static StubDevice NewDevice()
 		{
 			return new StubSystem("Sys", Path.GetTempPath()).AddDevice("D");
@@ -128,7 +115,7 @@ namespace QuataTro.Config.Symbols.Tests
 		[Fact]
 		public void AlarmDefinitionEventHoldAndDeadbandSettingsFollowTheSystemsChoices()
 		{
-			AnalogDevice device = new AnalogDevice(new StubSystem("Sys", Path.GetTempPath()));
+			StubDevice device = NewDevice();
 			device.TheSystem.AlarmDefinitions.Add("AnalogAlarmDefault");
 			Variable level = Add(device, new Variable("Level", DataType.REAL), 3);
 			IVariable iv = level;
@@ -211,14 +198,12 @@ namespace QuataTro.Config.Symbols.Tests
 				((UndoRecord_Multiple)info.UndoRecord).UndoRecords.Cast<UndoRecord_PropertyChange>()
 					.Select(r => r.ChangedValues.Single()).Select(c => c.PropertyName + ":" + c.OldValue + ">" + c.NewValue));
 
-			// ArrayLength is ModeOnly (read-only once granted), so its handlers are run as CheckModify would run them.
+			// ArrayLength runs its handlers through CheckModify and UpdateDiffs as its setter does.
 			old.iValue = "1,2,3";
-			PropertyModifiableInfo lengthInfo = old.GetPropertyModifiableInfo("ArrayLength", true);
-			IUndoRecord before, after;
-			lengthInfo.OnBeforeModify(3, null, out before);
+			PropertyModifiableInfo lengthInfo = PropertyModifiableInfo.CheckModify("ArrayLength", old);
 			old.iArrayLength = 2;
-			lengthInfo.OnAfterModify(3, 2, out after);
-			UndoRecord_PropertyChange.ChangedValue valueChange = ((UndoRecord_PropertyChange)after).ChangedValues.Single();
+			PropertyModifiableInfo.UpdateDiffs(lengthInfo, device);
+			UndoRecord_PropertyChange.ChangedValue valueChange = ((UndoRecord_PropertyChange)((UndoRecord_Multiple)lengthInfo.UndoRecord).UndoRecords[1]).ChangedValues.Single();
 			Assert.Equal(new object[] { "Value", "1,2,3", "1,2" }, new[] { valueChange.PropertyName, valueChange.OldValue, valueChange.NewValue });
 		}
 
@@ -527,7 +512,9 @@ namespace QuataTro.Config.Symbols.Tests
 		[InlineData("BOOL", "ShortTermDeadbandDefinition")]
 		public void SettingTheVariablesKindDoesNotAllowIsRefused(string type, string property)
 		{
-			IVariable v = Add(NewDevice(), new Variable("V", DataType.Parse(type)));
+			StubDevice device = NewDevice();
+			device.SupportsAnalogAlarms = false;
+			IVariable v = Add(device, new Variable("V", DataType.Parse(type)));
 			Action set;
 			switch (property)
 			{
