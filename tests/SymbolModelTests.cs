@@ -234,6 +234,21 @@ namespace QuataTro.Config.Symbols.Tests
 		}
 
 		[Fact]
+		public void IntrinsicHmiResourceLocksItsNameAndDescription()
+		{
+			StubSystem sys = new StubSystem("Sys", Path.GetTempPath());
+			HmiResources resources = (HmiResources)sys.HmiResources;
+			new XmlTextReaderEx(new StringReader("<HmiResources><HmiResource Name=\"Alarm\" IsIntrinsic=\"true\"/><HmiResource Name=\"Pump\"/></HmiResources>"), null).Import(resources);
+			HmiResource alarm = (HmiResource)resources["Alarm"];
+
+			Assert.Equal(Modifiable.Create, alarm.GetPropertyModifiableInfo("Name", true).Modifiable);
+			Assert.Equal(Modifiable.Create, alarm.GetPropertyModifiableInfo("Description", true).Modifiable);
+			Assert.Equal(ExceptionResources.PropertyNotModifiable, BaseText(() => ((IHmiResource)alarm).Name = "Other"));
+			((IHmiResource)resources["Pump"]).Name = "Fan";
+			Assert.NotNull(resources["fan"]);
+		}
+
+		[Fact]
 		public void ConfigurableInfoHidesLimitsAndOffersChoices()
 		{
 			SymAttribute num = new SymAttribute("N", DataType.INT);
