@@ -15,13 +15,8 @@ namespace QuataTro.Automation
 	/// <summary>The display settings of a variable, taken from it or from its format specification.</summary>
 	public class FormatSpecGetVarSettingsResults
 	{
-		private FormatSpecGetVarSettingsFlags m_Flags;
-		private IFormatSpecification m_FormatSpec;
-
 		public FormatSpecGetVarSettingsResults(FormatSpecGetVarSettingsFlags flags, IFormatSpecification formatSpec)
 		{
-			m_Flags = flags;
-			m_FormatSpec = formatSpec;
 			DisplayHigh = double.NaN;
 			DisplayLow = double.NaN;
 			Precision = -1;

@@ -232,14 +232,10 @@ namespace QuataTro.Automation
 				m_UndoRecord = undo;
 				return;
 			}
-			UndoRecord_Multiple all = m_UndoRecord as UndoRecord_Multiple;
-			if (all == null)
-			{
-				all = new UndoRecord_Multiple("");
-				all.UndoRecords.Add(m_UndoRecord);
-				m_UndoRecord = all;
-			}
+			UndoRecord_Multiple all = new UndoRecord_Multiple("");
+			all.UndoRecords.Add(m_UndoRecord);
 			all.UndoRecords.Add(undo);
+			m_UndoRecord = all;
 		}
 
 		/// <summary>

@@ -58,9 +58,12 @@ namespace QuataTro.Automation
 		public static bool ReplaceString(string text, out string newText, string toBeReplaced, string toReplaceWith, HowToSearch howTo, SearchOptions options)
 		{
 			newText = text;
-			if (!SearchString(toBeReplaced, text, howTo, options))
+			if (text == null || string.IsNullOrEmpty(toBeReplaced))
 				return false;
-			newText = Pattern(toBeReplaced, howTo).Replace(text, (toReplaceWith ?? "").Replace("$", "$$"));
+			Regex pattern = Pattern(toBeReplaced, howTo);
+			if (!pattern.IsMatch(text))
+				return false;
+			newText = pattern.Replace(text, (toReplaceWith ?? "").Replace("$", "$$"));
 			return true;
 		}
 
