@@ -45,6 +45,12 @@ namespace QuataTro.Config.Symbols
         {
           throw new GEException(ExceptionResources.BlankName, null, value);
         }
+        // A group registered in its parent's dictionary is re-keyed under the new name.
+        if (m_ParentInhibitGrpContainer != null && m_ParentInhibitGrpContainer.AlarmInhibitGroupDictionary.Remove(
+          new KeyValuePair<string, IAlarmInhibitGroup>(m_InhibitGrpName, this)))
+        {
+          m_ParentInhibitGrpContainer.AlarmInhibitGroupDictionary.Add(value, this);
+        }
         m_InhibitGrpName = value;
       }
     }

@@ -630,6 +630,7 @@ namespace QuataTro.Config.Symbols
 					ErrorType.PropertyError, 
 					string.Format(SymbolConfigResources.InvalidDataType, 
 					this.iDataType.ToString()));
+				retValue = false;
 			}
 
 			// A low limit above the high limit is reported only when both limits are set and the
@@ -640,6 +641,7 @@ namespace QuataTro.Config.Symbols
 				bldContext.ReportError(this.Location, 
 					ErrorType.PropertyError, 
 					SymbolConfigResources.EntryLowLessThanEntryHigh);
+				retValue = false;
 			}
 			if (iHasEnumerations)
 			{

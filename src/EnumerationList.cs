@@ -70,7 +70,10 @@ namespace QuataTro.Config.Symbols
 			base.OnEmpty();
 			if (OwnerList != null)
 			{
+				// The owner's removal clears the link, so it is put back for OnAdd to re-join.
+				SymbolList owner = OwnerList;
 				OwnerList.Remove(iName);
+				OwnerList = owner;
 			}
 		}
 

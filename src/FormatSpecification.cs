@@ -257,7 +257,7 @@ namespace QuataTro.Config.Symbols
                         // The owner reference is switched before Add, so the spec already points
                         // at its new set when the set inserts it.
                         m_OwningSet = newSet as FormatSpecificationSet;
-                        newSet.Add(this);
+                        m_OwningSet.Add(this);
                     }
                     catch
                     {
@@ -287,18 +287,18 @@ namespace QuataTro.Config.Symbols
                 // under the new key throws.
                 string oldMeasSys = m_MeasurementSystem;
                 //remove the old set
-                if (this.FormatSpecificationSet != null && m_MeasurementSystem != null && this.FormatSpecificationSet.Contains(m_MeasurementSystem))
-                    this.FormatSpecificationSet.Remove(m_MeasurementSystem);
+                if (m_OwningSet != null && m_MeasurementSystem != null && m_OwningSet.Contains(m_MeasurementSystem))
+                    m_OwningSet.Remove(m_MeasurementSystem);
                     
                 //add it back, or to a new set, we have to do this after setting m_MeasurementSystem because this.FormatSpecificationSet
                 //inserts us into its hashtable with the m_MeasurementSystem as the key
                 m_MeasurementSystem = value;
                 // Without an owning set only the field changes; nothing is re-keyed.
-                if (this.FormatSpecificationSet != null)
+                if (m_OwningSet != null)
                 {
                     try
                     {
-                        this.FormatSpecificationSet.Add(this);
+                        m_OwningSet.Add(this);
                     }
                     catch
                     {
@@ -306,7 +306,7 @@ namespace QuataTro.Config.Symbols
                         this.m_MeasurementSystem = oldMeasSys;
                         // Rethrow only after the spec is back in the set under the old key, so it
                         // is never missing from its set.
-                        this.FormatSpecificationSet.Add(this);
+                        m_OwningSet.Add(this);
                         throw;
                     }
                 }

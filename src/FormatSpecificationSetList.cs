@@ -1128,10 +1128,16 @@ namespace QuataTro.Config.Symbols
         }
 
         /// <summary>
-        /// Sets have no locatable children, so this always returns null.
+        /// Finds the specification of this set whose locator ID is the one at this depth.
         /// </summary>
         public QuataTro.Automation.ILocatable Find(QuataTro.Automation.Locator loc, int index)
         {
+            foreach (FormatSpecification spec in m_SpecsHash.Values)
+            {
+                if (spec.LocatorID == loc[index])
+                    return spec;
+            }
+
             return null;
         }
         #endregion

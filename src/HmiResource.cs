@@ -38,6 +38,7 @@ namespace QuataTro.Config.Symbols
 		protected override void iSetName(string value)
 		{
 			bool saved = false;
+			string oldName = iName;
 
 			// The owner list is keyed by name, so a renamed resource is taken out under its old
 			// name and put back under the new one; otherwise its old key would stay stale.
@@ -49,13 +50,27 @@ namespace QuataTro.Config.Symbols
 				saved = true;
 			}
 			
-			// If the new name is already in use, the re-add below throws AddNameInUse after the
-			// rename has been applied and the resource has been removed.
-			base.iSetName(value);
-
-			if (saved)
+			// If the re-add throws, for example AddNameInUse, the old name and the entry are put
+			// back before the exception propagates.
+			try
 			{
-				m_HmiResourceOwnerList.Add(this);
+				base.iSetName(value);
+			}
+			finally
+			{
+				if (saved)
+				{
+					try
+					{
+						m_HmiResourceOwnerList.Add(this);
+					}
+					catch
+					{
+						base.iSetName(oldName);
+						m_HmiResourceOwnerList.Add(this);
+						throw;
+					}
+				}
 			}
 		}
 

@@ -194,14 +194,19 @@ namespace QuataTro.Config.Symbols
 		}
 
 		/// <summary>
-		/// Looks only at top-level areas, not nested ones.
+		/// Follows the locator down through the areas and their children.
 		/// </summary>
 		public ILocatable Find(Locator loc, int index)
 		{
-			foreach (PlantArea pa in m_PlantAreaCollection)
+			return Find(m_PlantAreaCollection, loc, index);
+		}
+
+		private static ILocatable Find(IPlantAreaCollection areas, Locator loc, int index)
+		{
+			foreach (PlantArea pa in areas)
 			{
 				if (pa.LocatorID == loc[index])
-					return pa;
+					return loc[index + 1] == null ? pa : Find(pa.Areas, loc, index + 1);
 			}
 
 			return null;

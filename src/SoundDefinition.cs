@@ -123,6 +123,9 @@ namespace QuataTro.Config.Symbols
             {
                 if (value != this.Name)
                 {
+                    // Change info is captured before the rekey and the assignment, and diffs are
+                    // recorded after it; keep this order.
+                    PropertyModifiableInfo pmi = PropertyModifiableInfo.CheckModify("Name", this);
                     // A first name (null or empty before) is not rekeyed, because the definition
                     // is not yet in the list under any key.
                     if (!String.IsNullOrEmpty(this.Name))
@@ -141,9 +144,6 @@ namespace QuataTro.Config.Symbols
                         }
                     }
 
-                    // Change info is captured before the assignment and diffs are recorded after
-                    // it; keep this order.
-                    PropertyModifiableInfo pmi = PropertyModifiableInfo.CheckModify("Name", this);
                     this.Name = value;
                     PropertyModifiableInfo.UpdateDiffs(pmi, m_Sys);
                 }

@@ -396,7 +396,7 @@ namespace QuataTro.Config.Symbols
 					// here and fails the import.
 					if (info != null && info.Modifiable == Modifiable.No)
 						throw new GEException(ExceptionResources.GlobalVariableNotUniqueLinked);
-					variable.Name = newName;
+					variable.Name = variable.Name + "_" + id;
 					return true;
 				}
 			}

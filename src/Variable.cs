@@ -165,12 +165,12 @@ namespace QuataTro.Config.Symbols
 
                 UndoRecord_PropertyChange undoPropertyChange = new UndoRecord_PropertyChange(var, "");
                 string newConnection;
-                // In global scope the old name is found case-insensitively. Everything before it
-                // is kept, and everything after it is dropped and rebuilt. For example, "G:Old[2]"
-                // with index 2 becomes "G:" + new name + "[2]".
-                if (iScope == Scope.GlobalScope)
+                // Outside local scope the last occurrence of the old name is found case-insensitively.
+                // Everything before it is kept, and everything after it is dropped and rebuilt. For
+                // example, "G:Old[2]" with index 2 becomes "G:" + new name + "[2]".
+                if (iScope != Scope.LocalScope)
                 {
-                    int index = var.Connection.IndexOf(oldValue as string, StringComparison.InvariantCultureIgnoreCase);
+                    int index = var.Connection.LastIndexOf(oldValue as string, StringComparison.InvariantCultureIgnoreCase);
                     if (index < 0)
                     {
                         // If the old name is missing from a connected variable's string, the list
@@ -2437,7 +2437,7 @@ namespace QuataTro.Config.Symbols
           {
               if (iControlConstant != ControlConstant.None)
               {
-                  ValidateControlConstants(bldContext);                  
+                  ret &= ValidateControlConstants(bldContext);
               }
           }
            

@@ -134,12 +134,15 @@ namespace QuataTro.Config.Symbols.Tests
 			UndoRecord_PropertyChange first = all.UndoRecords.Cast<UndoRecord_PropertyChange>().Single(r => r.Target == pump);
 			Assert.Equal(new[]
 			{
-				Change("Name", "Pump1", "Fan1", ChangeEffectLevel.None),
+				Change("Name", "Pump1", "Fan1", ChangeEffectLevel.PROJECT),
 				Change("Description", "Pump motor", "Fan motor", ChangeEffectLevel.PROJECT),
 				Change("Value", "Pump", "Fan", ChangeEffectLevel.DOWNLOAD)
 			}, Changes(first));
 			UndoRecord_PropertyChange second = all.UndoRecords.Cast<UndoRecord_PropertyChange>().Single(r => r.Target == pump2);
-			Assert.Equal(new[] { Change("Name", "Pump2", "Fan2", ChangeEffectLevel.None) }, Changes(second));
+			Assert.Equal(new[] { Change("Name", "Pump2", "Fan2", ChangeEffectLevel.PROJECT) }, Changes(second));
+			// A replace that changes only a name needs a project save.
+			Assert.True(pump2.Replace("Fan2", "Fan3", HowToSearch.Contains, SearchOptions.None, new SearchResults(), out undo, out level));
+			Assert.Equal(ChangeEffectLevel.PROJECT, level);
 		}
 
 		// Job 3: an object's Location, handed to Find on its container, gives back the object.
@@ -161,11 +164,15 @@ namespace QuataTro.Config.Symbols.Tests
 			FormatSpecificationSetList sets = (FormatSpecificationSetList)m_Sys.FormatSpecificationSets;
 			FormatSpecificationSet set = (FormatSpecificationSet)sets.Add("Units");
 			Assert.Same(set, sets.Find(set.Location, 2));
+			FormatSpecification spec = (FormatSpecification)set.Add("T_C", "SI", "degC", 0, 100, 1);
+			Assert.Same(spec, set.Find(spec.Location, 3));
 
 			PlantAreas areas = (PlantAreas)m_Sys.PlantAreas;
 			PlantArea plant = (PlantArea)areas.Areas.Add("Plant", null);
 			plant.RootContainer = areas;
 			Assert.Same(plant, areas.Find(plant.Location, 2));
+			PlantArea hall = (PlantArea)plant.Areas.Add("Hall", plant);
+			Assert.Same(hall, areas.Find(hall.Location, 2));
 
 			HmiResources resources = (HmiResources)m_Sys.HmiResources;
 			HmiResource panel = (HmiResource)resources.Add(new HmiResource(resources, "Panel"));
@@ -397,7 +404,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("FanHouse", v.PlantArea);
 			Assert.Equal("FanPanel", v.HmiResource);
 			Assert.Equal(new[] { "Name", "PlantArea", "HmiResource" }, Changes(undo).Select(c => c.Item1));
-			Assert.Equal(ChangeEffectLevel.Save, level);
+			Assert.Equal(ChangeEffectLevel.PROJECT, level);
 		}
 	}
 }

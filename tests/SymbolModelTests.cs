@@ -344,6 +344,27 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Null(owner["Attrs"]);
 		}
 
+		// Rules of J10/J11: a named list that emptied re-joins its owner on its next first item,
+		// and a rename of its only item keeps it there.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void NamedListThatEmptiedReJoinsItsOwner(bool enumerations)
+		{
+			RootSymbolList owner = new RootSymbolList();
+			SymbolList map = enumerations ? (SymbolList)new EnumerationList("Map", owner) : new AttributeList("Map", owner);
+			Func<string, Symbol> item = name => enumerations ? (Symbol)new Enumeration(name) : new SymAttribute(name);
+			map.Add(item("a"));
+			map.Remove("a");
+			Symbol b = item("b");
+			map.Add(b);
+			Assert.Same(map, owner["Map"]);
+
+			((ISymbol)b).Name = "c";
+			Assert.Same(map, owner["Map"]);
+			Assert.Same(b, map["c"]);
+		}
+
 		[Fact]
 		public void BadAttributeReadsThrow()
 		{
@@ -433,8 +454,15 @@ namespace QuataTro.Config.Symbols.Tests
 		{
 			SymAttribute untyped = new SymAttribute("U");
 			ErrorContext context = new ErrorContext();
-			untyped.Validate(context);
+			Assert.False(untyped.Validate(context));
 			Assert.Equal(string.Format(SymbolConfigResources.InvalidDataType, "UNDEFINED"), context.Entries[0].Message);
+
+			SymAttribute reversed = new SymAttribute("R", DataType.INT, "{x}");
+			reversed.iEntryLowLimit = 5;
+			reversed.iEntryHighLimit = 0;
+			context = new ErrorContext();
+			Assert.False(reversed.Validate(context));
+			Assert.Equal(new[] { SymbolConfigResources.EntryLowLessThanEntryHigh }, context.Entries.Select(e => e.Message));
 
 			SymAttribute arr = new SymAttribute("A", DataType.SINT);
 			arr.iArrayLength = 3;

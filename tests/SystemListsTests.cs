@@ -112,6 +112,25 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Empty(list["Ctrl1"].AlarmInhibitGroupDictionary);
 		}
 
+		[Fact]
+		public void InhibitGroupRenameReKeysItsContainer()
+		{
+			StubSystem sys = NewSystem();
+			sys.AddDevice("Ctrl1");
+			AlarmInhibitGroupList list = sys.CreateAlarmInhibitGroupList();
+			list.UpdateGroupContainers();
+			AlarmInhibitGroup startup = (AlarmInhibitGroup)list.AddAlarmInhibitGroupToContainer("Ctrl1", "Startup");
+			IDictionary<string, IAlarmInhibitGroup> groups = list["Ctrl1"].AlarmInhibitGroupDictionary;
+
+			startup.Name = "Warmup";
+
+			Assert.Same(startup, groups.Single(g => g.Key == "Warmup").Value);
+			Assert.Throws<GEException>(() => list.AddAlarmInhibitGroupToContainer("Ctrl1", "Warmup"));
+			list.AddAlarmInhibitGroupToContainer("Ctrl1", "Startup");
+			list.RemoveAlarmInhibitGroupFromContainer("Ctrl1", startup);
+			Assert.Equal(new[] { "Startup" }, groups.Keys);
+		}
+
 		[Theory]
 		[InlineData("G1")]
 		[InlineData("bad name")]
@@ -223,18 +242,22 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(0, voice.Duration);
 		}
 
-		[Fact]
-		public void SoundRenameOntoATakenNameThrowsAndChangesNothing()
+		[Theory]
+		[InlineData("Bell", "AddNameInUse")]
+		[InlineData("Klaxon", "PropertyNotModifiable")]
+		public void SoundRenameOntoATakenNameOrWithoutTheEditRightThrowsAndChangesNothing(string name, string resource)
 		{
 			StubSystem sys = NewSystem();
 			ISoundDefinition horn = AddSound(sys, "Horn");
 			AddSound(sys, "Bell");
+			if (name == "Klaxon")
+				sys.GrantedRights.Remove(AccessRight.Edit);
 
-			GEException e = Assert.Throws<GEException>(() => horn.Name = "Bell");
+			GEException e = Assert.Throws<GEException>(() => horn.Name = name);
 
-			Assert.Equal(ExceptionResources.AddNameInUse, e.ExceptionBaseText);
+			Assert.Equal(ExceptionResources.ResourceManager.GetString(resource), e.ExceptionBaseText);
 			Assert.Equal("Horn", horn.Name);
-			Assert.Same(horn, ((SoundListContainer)sys.SoundListContainer).SoundList["Horn"]);
+			Assert.Equal(new[] { "Bell", "Horn" }, ((SoundListContainer)sys.SoundListContainer).SoundReferences.OrderBy(n => n).ToArray());
 		}
 
 		[Theory]
@@ -343,10 +366,12 @@ namespace QuataTro.Config.Symbols.Tests
 			IFormatSpecification tc, tf;
 			FormatSpecificationSetList list = TemperatureSpecs(sys, out tc, out tf);
 			FormatSpecificationSet temperature = (FormatSpecificationSet)list["Temperature"];
+			// Moves re-key through the sets' own members, which need no Authorized_Write.
+			sys.GrantedRights.Remove(AccessRight.Authorized_Write);
 
 			temperature.Description = "Heat";
-			((FormatSpecification)tf).FormatSpecificationSetName = "Fahrenheit";
-			((FormatSpecification)tc).MeasurementSystem = "SI";
+			tf.FormatSpecificationSetName = "Fahrenheit";
+			tc.MeasurementSystem = "SI";
 
 			Assert.Null(list["Temperature"]);
 			Assert.Same(temperature, list["heat"]);
@@ -466,6 +491,23 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.False(resources.Contains("Main"));
 			Assert.Equal(1, resources.Count);
 			Assert.Single(resources.Resources);
+		}
+
+		[Fact]
+		public void HmiResourceRenameOntoATakenNameThrowsAndChangesNothing()
+		{
+			StubSystem sys = NewSystem();
+			HmiResources resources = (HmiResources)sys.HmiResources;
+			IHmiResource screen1 = sys.HmiResources.Add("Screen1");
+			IHmiResource screen2 = sys.HmiResources.Add("Screen2");
+
+			Assert.Equal(ExceptionResources.AddNameInUse, Assert.Throws<GEException>(() => screen2.Name = "screen1").ExceptionBaseText);
+
+			Assert.Equal("Screen2", screen2.Name);
+			Assert.Equal(new[] { "Screen1", "Screen2" }, resources.HmiResourceNames);
+			screen2.Name = "Screen3";
+			Assert.Same(screen1, resources["Screen1"]);
+			Assert.Same(screen2, resources["Screen3"]);
 		}
 	}
 }

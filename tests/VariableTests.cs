@@ -207,6 +207,28 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(new object[] { "Value", "1,2,3", "1,2" }, new[] { valueChange.PropertyName, valueChange.OldValue, valueChange.NewValue });
 		}
 
+		// Rules of J30: the last occurrence of the old name is rewritten, and only a local variable writes "L:".
+		[Theory]
+		[InlineData("Box", "X", Scope.GlobalScope, "Box.X", "Y", "Box.Y")]
+		[InlineData(null, "Src", Scope.None, "Src", "Src2", "Src2")]
+		public void RenameRewritesTheOldNameInTheChildsConnection(string list, string name, Scope scope, string connection, string newName, string expected)
+		{
+			StubDevice device = NewDevice();
+			Variable source = new Variable(name, DataType.INT);
+			source.iScope = scope;
+			if (list == null)
+				device.RootList.Add(source);
+			else
+				((SymbolList)device.RootList.AddList(list)).Add(source);
+			IVariable child = Add(device, new Variable("Child", DataType.INT));
+			child.Connection = connection;
+
+			((ISymbol)source).Name = newName;
+
+			Assert.Equal(expected, child.Connection);
+			Assert.Same(source, child.ConnectedVariable);
+		}
+
 		// J28
 		[Fact]
 		public void ValidateReportsNamesTheSystemDoesNotDefineAtTheVariablesLocation()
@@ -254,7 +276,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(new[] { "YSpec", "YArea", "YPage", "YRes" }, new[] { iv.FormatSpecification, iv.PlantArea, iv.EgdPage, iv.HmiResource });
 			Assert.Equal(new[] { "XSpec", "XArea", "XPage", "XRes" },
 				((UndoRecord_PropertyChange)undo).ChangedValues.Select(c => (string)c.OldValue));
-			Assert.Equal(ChangeEffectLevel.Save, effect);
+			Assert.Equal(ChangeEffectLevel.PROJECT, effect);
 		}
 
 		/// <summary>Every setting of a variable, as one string; history = the values CopyFrom leaves out.</summary>
@@ -417,7 +439,6 @@ namespace QuataTro.Config.Symbols.Tests
 		[InlineData("PrecisionNotAnalog", "BOOL")]
 		[InlineData("LTDeabandMissingEgdPage", "BOOL")]
 		[InlineData("IsOnEgdAndIsVirtual", "REAL")]
-		[InlineData("ControlConstantInitialValueRequired", "ANY")]
 		[InlineData("InvalidSymbolName", "REAL")]
 		public void ValidateReportsEachFaultOnceAtTheVariablesLocation(string fault, string type)
 		{
@@ -430,7 +451,7 @@ namespace QuataTro.Config.Symbols.Tests
 				case "AlarmNotGlobal": v.iIsAlarm = true; break;
 				case "EventNotGlobal": case "EventNotBool": v.iIsEvent = true; break;
 				case "HoldNotGlobal": case "HoldNotBool": v.iIsHold = true; break;
-				case "ConstantNotGlobal": case "ControlConstantInitialValueRequired": v.iControlConstant = ControlConstant.ControlConstant; break;
+				case "ConstantNotGlobal": v.iControlConstant = ControlConstant.ControlConstant; break;
 				case "EgdPageNotGlobal": v.iEgdPage = "P"; break;
 				case "DisplayHighLessThanDisplayLow": v.iDisplayLow = 5; v.iDisplayHigh = 5; break;
 				case "DisplayLimitNotAnalog": v.iDisplayHigh = 1; break;
@@ -444,6 +465,16 @@ namespace QuataTro.Config.Symbols.Tests
 
 			Assert.Equal(new[] { Res(fault, v.iName) }, Messages(context));
 			Assert.Equal(v.Location, context.Entries[0].Location);
+		}
+
+		// Rules of J28: a control constant needs a value, or the variable fails validation.
+		[Fact]
+		public void ControlConstantWithoutAValueFailsValidation()
+		{
+			Variable v = Add(NewDevice(), new Variable("V", DataType.ANY, ""));
+			v.iControlConstant = ControlConstant.ControlConstant;
+
+			Assert.Equal(new[] { Res("ControlConstantInitialValueRequired", "V") }, Messages(Validate(v, false)));
 		}
 
 		// Rules of J28: deadbands against the display range (from the limits or the format specification) and the EGD page.

@@ -352,6 +352,26 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("x_2", imported.iName);
 		}
 
+		// A global whose name in the global list has its block as prefix keeps its own name plus the suffix.
+		[Fact]
+		public void PrefixedGlobalImportedFromAStringUnderATakenNameGetsItsOwnNameWithTheSuffix()
+		{
+			VariableList block = BlockUnderRootWithGlobals(new StubPromptHandler(true));
+			Variable temp = new Variable("Temp", DataType.INT);
+			temp.iScope = Scope.Global;
+			block.Add(temp);
+			XmlTextReaderEx reader = StringReaderOn("<Variable Name=\"Temp\" Scope=\"Global\" DataType=\"INT\" />", true);
+			StubControllerVariable imported = new StubControllerVariable("tmp", DataType.INT);
+			imported.GlobalNamePrefix = GlobalNamePrefixType.GlobalDict;
+			reader.Import(imported);
+
+			Assert.True(SymbolList.CheckForGlobalCollision(block, imported, reader));
+
+			Assert.Equal("Temp_1", imported.iName);
+			XmlImportObjectRenameEvent renamed = (XmlImportObjectRenameEvent)XmlImportObjectRenameEvent.GetEvents(reader.ContextHints)[0];
+			Assert.Equal(new[] { "Blk.Temp", "Blk.Temp_1" }, new[] { renamed.OldName, renamed.NewName });
+		}
+
 		[Fact]
 		public void RefusedRenamePromptAbortsTheImportWithGlobalVariableNotUnique()
 		{

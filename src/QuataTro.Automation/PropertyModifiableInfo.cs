@@ -35,7 +35,7 @@ namespace QuataTro.Automation
 		private IUndoRecord m_UndoRecord;
 
 		public PropertyModifiableInfo(string propertyName, Modifiable modifiable)
-			: this(propertyName, modifiable, ChangeEffectLevel.None)
+			: this(propertyName, modifiable, ChangeEffectLevel.PROJECT)
 		{
 		}
 
