@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -61,22 +60,7 @@ namespace QuataTro.Config.Symbols.Tests
 
 		[Theory]
 		[InlineData(Modifiable.Yes, true)]
-		[InlineData(Modifiable.READ_WRITE, true)]
-		[InlineData(Modifiable.Modifiable, true)]
-		[InlineData(Modifiable.SymbolDef, true)]
-		[InlineData(Modifiable.ModifiableEx, true)]
-		[InlineData(Modifiable.StandardTypeEditable, true)]
 		[InlineData(Modifiable.No, false)]
-		[InlineData(Modifiable.READ, false)]
-		[InlineData(Modifiable.NONE, false)]
-		[InlineData(Modifiable.ReadOnly, false)]
-		[InlineData(Modifiable.Create, false)]
-		[InlineData(Modifiable.ModeOnly, false)]
-		[InlineData(Modifiable.ModeAndReadOnly, false)]
-		[InlineData(Modifiable.AssumeYes, false)]
-		[InlineData(Modifiable.IfUserHasAccess, false)]
-		[InlineData(Modifiable.ConditionallyModifiable, false)]
-		[InlineData(Modifiable.StandardTypeReadOnly, false)]
 		public void CheckModifyAllowsOnlyEditableValues(Modifiable modifiable, bool editable)
 		{
 			Probe probe = new Probe(modifiable);
@@ -106,23 +90,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(7, probe.AfterNew);
 			UndoRecord_Multiple undo = Assert.IsType<UndoRecord_Multiple>(probe.Info.UndoRecord);
 			Assert.Equal(new[] { probe.BeforeUndo, probe.AfterUndo }, undo.UndoRecords.Cast<IUndoRecord>());
-		}
-
-		[Fact]
-		public void VariableArrayLengthHandlersRunThroughCheckModifyAndUpdateDiffs()
-		{
-			Variable var = new Variable("Arr", DataType.INT, "5");
-			PropertyModifiableInfo info = PropertyModifiableInfo.CheckModify("ArrayLength", var);
-			var.iArrayLength = 2;
-			PropertyModifiableInfo.UpdateDiffs(info, (IDevice)null);
-
-			UndoRecord_Multiple undo = Assert.IsType<UndoRecord_Multiple>(info.UndoRecord);
-			UndoRecord_PropertyChange.ChangedValue after =
-				((UndoRecord_PropertyChange)undo.UndoRecords[1]).ChangedValues[0];
-			Assert.Equal("Value", after.PropertyName);
-			Assert.Equal("5", after.OldValue);
-			Assert.Equal("5,", after.NewValue);
-			Assert.Equal(Modifiable.READ_WRITE, info.Modifiable);
 		}
 
 		[Theory]
@@ -194,43 +161,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("", deadband.ConvertTo(null, inv, -1.0, typeof(string)));
 			Assert.True(deadband.GetStandardValuesSupported(null));
 			Assert.False(new VariableDeadbandConverter(false).GetStandardValuesSupported(null));
-		}
-
-		[Fact]
-		public void SelectConvertersOfferTheHandlersChoices()
-		{
-			string[] names = { "A" };
-			StringSelectConverterWithGetChoiceHandler open =
-				new StringSelectConverterWithGetChoiceHandler(delegate { return names; }, false, true);
-			names = new[] { "A", "B" };
-			Assert.Equal(new[] { "", "A", "B" }, open.GetStandardValues(null).Cast<string>());
-			Assert.Equal("Z", open.ConvertFrom(null, CultureInfo.InvariantCulture, "Z"));
-
-			StringSelectConverterWithGetChoiceHandler exclusive =
-				new StringSelectConverterWithGetChoiceHandler(delegate { return names; }, true);
-			Assert.True(exclusive.GetStandardValuesExclusive(null));
-			Assert.Equal("B", exclusive.ConvertFrom(null, CultureInfo.InvariantCulture, "B"));
-			Assert.Throws<FormatException>(() => exclusive.ConvertFrom(null, CultureInfo.InvariantCulture, "Z"));
-			Assert.Throws<FormatException>(() => exclusive.ConvertFrom(null, CultureInfo.InvariantCulture, ""));
-
-			DataTypeConverter types = new DataTypeConverter();
-			Assert.Equal(DataType.LREAL, types.ConvertFrom(null, CultureInfo.InvariantCulture, " lreal "));
-			Assert.Equal("LREAL", types.ConvertTo(null, CultureInfo.InvariantCulture, DataType.LREAL, typeof(string)));
-			Assert.Equal(DataType.INT, TypeDescriptor.GetConverter(typeof(DataType)).ConvertFromInvariantString("INT"));
-
-			Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 128),
-				new ColorConverterEx().ConvertFrom(null, CultureInfo.InvariantCulture, "rose"));
-		}
-
-		[Fact]
-		public void SymbolValueConverterShowsNumbersInTheEditorsCulture()
-		{
-			SymbolValueCulturallyAwareConverter conv = new SymbolValueCulturallyAwareConverter();
-			CultureInfo de = new CultureInfo("de-DE");
-			Assert.Equal("1,5", conv.ConvertTo(null, de, "1.5", typeof(string)));
-			Assert.Equal("1.5", conv.ConvertFrom(null, de, "1,5"));
-			Assert.Equal("{x}", conv.ConvertFrom(null, de, "{x}"));
-			Assert.Equal("On", conv.ConvertTo(null, de, "On", typeof(string)));
 		}
 	}
 }

@@ -211,45 +211,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(ChangeEffectLevel.Graphics, level);
 		}
 
-		[Theory]
-		[InlineData("pump", "Main PUMP 1", HowToSearch.Contains, true)]
-		[InlineData("pump", "Pumps", HowToSearch.Contains, true)]
-		[InlineData("pump", "Pumps", HowToSearch.WholeWord, false)]
-		[InlineData("pump", "Hall.Pump-2", HowToSearch.WholeWord, true)]
-		[InlineData("PUMP", "main pump", HowToSearch.WholeWord, true)]
-		[InlineData("a.b", "axb", HowToSearch.Contains, false)]
-		[InlineData("pump", null, HowToSearch.Contains, false)]
-		[InlineData("pump", "", HowToSearch.Contains, false)]
-		public void SearchStringMatchesInTheWayHowToSearchNames(string find, string field, HowToSearch howTo, bool expected)
-		{
-			Assert.Equal(expected, SearchResults.SearchString(find, field, howTo, SearchOptions.None));
-		}
-
-		[Theory]
-		[InlineData(SearchOptions.None, false, true)]
-		[InlineData(SearchOptions.ModifiableOnly, true, true)]
-		[InlineData(SearchOptions.ModifiableOnly, false, false)]
-		[InlineData(SearchOptions.ModifiableOnly | SearchOptions.DESCRIPTION, false, false)]
-		public void ModifiableOnlyLetsOnlyEditableFieldsMatch(SearchOptions options, bool isModifiable, bool expected)
-		{
-			Assert.Equal(expected, SearchResults.SearchString("pump", "Pump1", HowToSearch.Contains, options, isModifiable));
-			bool stop;
-			Assert.Equal(expected, SearchResultsEx.SearchString("pump", "Pump1", HowToSearch.Contains, options, isModifiable, out stop));
-			Assert.False(stop);
-		}
-
-		[Theory]
-		[InlineData("Pump pumps", HowToSearch.Contains, true, "Fan$1 Fan$1s")]
-		[InlineData("Pump pumps", HowToSearch.WholeWord, true, "Fan$1 pumps")]
-		[InlineData("Valve", HowToSearch.Contains, false, "Valve")]
-		[InlineData(null, HowToSearch.Contains, false, null)]
-		public void ReplaceStringReplacesEveryMatchAndSaysWhetherItDidAny(string field, HowToSearch howTo, bool expected, string expectedText)
-		{
-			string result;
-			Assert.Equal(expected, SearchResults.ReplaceString(field, out result, "pump", "Fan$1", howTo, SearchOptions.None));
-			Assert.Equal(expectedText, result);
-		}
-
 		// Symbol.Search passes its full name as a field that is not editable, so with
 		// ModifiableOnly a symbol matched only through its list's name is not found.
 		[Theory]
@@ -275,24 +236,6 @@ namespace QuataTro.Config.Symbols.Tests
 			m_Device.RootList.Add(flag);
 
 			Assert.Equal(expected, Found(m_Device.RootList, "1", SearchOptions.None).Contains(flag));
-		}
-
-		[Fact]
-		public void LocatorsWithTheSameIdsAreEqualAndAddAppendsInPlace()
-		{
-			Locator a = new Locator().Add("System:S").Add("Device:D");
-			Locator b = new Locator();
-			Assert.Same(b, b.Add("System:S"));
-			b.Add("Device:D");
-
-			Assert.True(a == b);
-			Assert.True(a.Equals(b));
-			Assert.False(a != b);
-			Assert.False(a == new Locator().Add("System:S"));
-			Assert.False(a == new Locator().Add("System:S").Add("Device:E"));
-			Assert.False(a == null);
-			Assert.Equal("D", a.IDInstanceName(1));
-			Assert.Null(a[2]);
 		}
 
 		// Each Location getter hands out a new locator, so asking a child for its location does

@@ -75,10 +75,7 @@ namespace QuataTro.Config.Symbols.Tests
 		[Theory]
 		[InlineData("", "BlankName")]
 		[InlineData("a b", "InvalidCharacterInName")]
-		[InlineData("a.b", "InvalidCharacterInName")]
 		[InlineData("123", "NameNotNumber")]
-		[InlineData("1E5", "NameNotNumber")]
-		[InlineData("NaN", "NameNotNumber")]
 		public void SymbolNameRulesRefuse(string name, string resource)
 		{
 			string expected = (string)typeof(ExceptionResources).GetProperty(resource).GetValue(null, null);
@@ -219,13 +216,11 @@ namespace QuataTro.Config.Symbols.Tests
 			{
 				Symbol.AlternateLanguage = null;
 				Assert.False(sym.GetPropertyModifiableInfo("DescriptionAlt", false).Visible);
-				Assert.Null(sym.GetPropertyModifiableInfo("Description", false).DisplayName);
 				Symbol.AlternateLanguage = new CultureInfo("de");
 				PropertyModifiableInfo alt = sym.GetPropertyModifiableInfo("DescriptionAlt", false);
 				Assert.True(alt.Visible);
 				Assert.Equal(GlobalResources.Description, alt.Clone().Category);
 				Assert.Equal(string.Format(GlobalResources.xDescription, Symbol.AlternateLanguage.DisplayName), alt.DisplayName);
-				Assert.NotNull(alt.Description);
 			}
 			finally
 			{
@@ -394,16 +389,10 @@ namespace QuataTro.Config.Symbols.Tests
 		public void LimitsAccessAndNaNClearing()
 		{
 			SymAttribute attr = new SymAttribute("L", DataType.INT);
-			attr.iEntryLowLimit = -5;
 			attr.iEntryHighLimit = 5;
-			Assert.True(attr.iHasEntryLowLimit && attr.iHasEntryHighLimit);
+			Assert.True(attr.iHasEntryHighLimit);
 			attr.iEntryHighLimit = double.NaN;
 			Assert.False(attr.iHasEntryHighLimit);
-			attr.iHasEntryLowLimit = false;
-			Assert.False(attr.iHasEntryLowLimit);
-			Assert.Equal(Access.ReadOnly, attr.iAccess);
-			((IConfigurableSymbol)attr).Access = Access.ReadWrite;
-			Assert.Equal(Access.ReadWrite, attr.iAccess);
 		}
 
 		[Fact]

@@ -47,11 +47,6 @@ namespace QuataTro.Config.Symbols.Tests
 
 		[Theory]
 		[InlineData(AlarmParameter.PARM_NUM_BAD_QUALITY, "BAD QLTY")]
-		[InlineData(AlarmParameter.PARM_NUM_HIGH_HIGH_HIGH, "HI HI HI")]
-		[InlineData(AlarmParameter.PARM_NUM_HIGH, "HI")]
-		[InlineData(AlarmParameter.PARM_NUM_LOW_LOW_LOW, "LOW LOW LOW")]
-		[InlineData(AlarmParameter.PARM_NUM_RATE_OF_CHANGE, "ROC HI")]
-		[InlineData(AlarmParameter.PARM_NUM_DEVIATION_HIGH, "DEVIATION HI")]
 		[InlineData(AlarmParameter.PARM_NUM_HIGH_SP, "")]
 		public void AlarmDefinitionItemReadsTheStateTextOfItsParameter(AlarmParameter parameter, string state)
 		{

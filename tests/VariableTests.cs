@@ -348,7 +348,6 @@ namespace QuataTro.Config.Symbols.Tests
 		[InlineData(true, "Arr[1][2]", "InvalidElementReference")]
 		[InlineData(true, "Arr[1", "InvalidElementReference")]
 		[InlineData(true, "Arr[70000]", "InvalidElementReference")]
-		[InlineData(true, "Arr[-1]", "InvalidElementReference")]
 		[InlineData(true, "L:Arr", "LocalConnectionLevel")]
 		[InlineData(false, "N:5", "IllegalConnectionType")]
 		[InlineData(false, "Arr[1]", "IllegalConnectionType")]

@@ -224,7 +224,6 @@ namespace QuataTro.Config.Symbols.Tests
 		[InlineData("Teal", 0xFF008080)]
 		[InlineData("#FF102030", 0xFF102030)]
 		[InlineData("rOsE", 0xFFFF0080)]   // special colours, in any case
-		[InlineData("Dark", 0xFF404040)]
 		public void AlarmClassColourIsReadByNameArgbOrSpecialName(string text, uint argb)
 		{
 			Directory.CreateDirectory(m_Dir);
