@@ -7,15 +7,18 @@ namespace QuataTro.Config.Symbols.Stubs
 	/// <summary>A Variable whose global name is its prefix, as its user sets it, and its name.</summary>
 	public class StubControllerVariable : Variable, IControllerVariable
 	{
+		private string m_Prefix;
+		private GlobalNamePrefixType m_GlobalNamePrefix;
+
 		public StubControllerVariable(string name, DataType type) : base(name, type)
 		{
 			Prefix = "";
 		}
 
 		/// <summary>The text ahead of the name in the global name, e.g. "blk.".</summary>
-		public string Prefix { get; set; }
+		public string Prefix { get { return m_Prefix; } set { m_Prefix = value; } }
 
-		public GlobalNamePrefixType GlobalNamePrefix { get; set; }
+		public GlobalNamePrefixType GlobalNamePrefix { get { return m_GlobalNamePrefix; } set { m_GlobalNamePrefix = value; } }
 
 		public string GlobalName
 		{

@@ -12,28 +12,32 @@ namespace QuataTro.Config.Symbols.Stubs
 	{
 		private readonly StubSystem m_System;
 		private readonly string m_Name;
+		private readonly HashSet<AccessRight> m_GrantedRights;
+		private readonly List<string> m_ProducedPages;
+		private bool m_SupportsAnalogAlarms;
+		private readonly RootSymbolList m_RootList;
 
 		public StubDevice(StubSystem system, string name)
 		{
 			m_System = system;
 			m_Name = name;
-			GrantedRights = new HashSet<AccessRight>((AccessRight[])Enum.GetValues(typeof(AccessRight)));
-			ProducedPages = new List<string>();
-			RootList = new DeviceRootSymbolList(this);
+			m_GrantedRights = new HashSet<AccessRight>((AccessRight[])Enum.GetValues(typeof(AccessRight)));
+			m_ProducedPages = new List<string>();
+			m_RootList = new DeviceRootSymbolList(this);
 			SupportsAnalogAlarms = true;
 		}
 
 		/// <summary>The rights the user has on this device now; CanAccess answers from them.</summary>
-		public HashSet<AccessRight> GrantedRights { get; private set; }
+		public HashSet<AccessRight> GrantedRights { get { return m_GrantedRights; } }
 
 		/// <summary>The EGD pages this controller produces.</summary>
-		public List<string> ProducedPages { get; private set; }
+		public List<string> ProducedPages { get { return m_ProducedPages; } }
 
 		/// <summary>Whether the controller has analog alarms; it has unless its user says not.</summary>
-		public bool SupportsAnalogAlarms { get; set; }
+		public bool SupportsAnalogAlarms { get { return m_SupportsAnalogAlarms; } set { m_SupportsAnalogAlarms = value; } }
 
 		/// <summary>The device's root symbol list.</summary>
-		public RootSymbolList RootList { get; private set; }
+		public RootSymbolList RootList { get { return m_RootList; } }
 
 		public string Name { get { return m_Name; } }
 		public ComponentType DeviceType { get { return ComponentType.Controller; } }

@@ -9,28 +9,33 @@ namespace QuataTro.Config.Symbols.Stubs
 	/// <summary>Answers a rename prompt as its user has set it.</summary>
 	public class StubPromptHandler : ISymbolListPromptHandler
 	{
+		private bool m_Answer;
+		private readonly Dictionary<string, string> m_NewNames;
+		private readonly List<string> m_KeepExisting;
+		private ArrayList m_Events;
+
 		public StubPromptHandler(bool answer)
 		{
 			Answer = answer;
-			NewNames = new Dictionary<string, string>();
-			KeepExisting = new List<string>();
+			m_NewNames = new Dictionary<string, string>();
+			m_KeepExisting = new List<string>();
 		}
 
 		/// <summary>Whether the user accepts the renames.</summary>
-		public bool Answer { get; set; }
+		public bool Answer { get { return m_Answer; } set { m_Answer = value; } }
 
 		/// <summary>Names the user types for an old name instead of the offered one.</summary>
-		public Dictionary<string, string> NewNames { get; private set; }
+		public Dictionary<string, string> NewNames { get { return m_NewNames; } }
 
 		/// <summary>Old names whose existing references the user keeps.</summary>
-		public List<string> KeepExisting { get; private set; }
+		public List<string> KeepExisting { get { return m_KeepExisting; } }
 
 		/// <summary>The events of the last prompt.</summary>
-		public ArrayList Events { get; private set; }
+		public ArrayList Events { get { return m_Events; } }
 
 		public bool PromptForRename(ArrayList renameEvents)
 		{
-			Events = renameEvents;
+			m_Events = renameEvents;
 			foreach (XmlImportObjectRenameEvent e in renameEvents)
 			{
 				string newName;

@@ -16,24 +16,33 @@ namespace QuataTro.Config.Symbols.Stubs
 		private readonly string m_Name;
 		private readonly string m_WorkingDirectory;
 		private readonly List<StubDevice> m_Devices = new List<StubDevice>();
+		private readonly HashSet<AccessRight> m_GrantedRights;
+		private bool m_SdbEnable;
+		private readonly IAlarmClasses m_AlarmClasses;
+		private readonly IAlarmDefinitionsList m_AlarmDefinitions;
+		private readonly IAlarmStateDefinitionsList m_AlarmStateDefinitions;
+		private readonly IFormatSpecificationSetList m_FormatSpecificationSets;
+		private readonly IHmiResources m_HmiResources;
+		private readonly IPlantAreas m_PlantAreas;
+		private readonly ISoundListContainer m_SoundListContainer;
 
 		public StubSystem(string name, string workingDirectory)
 		{
 			m_Name = name;
 			m_WorkingDirectory = workingDirectory;
-			GrantedRights = new HashSet<AccessRight>((AccessRight[])Enum.GetValues(typeof(AccessRight)));
+			m_GrantedRights = new HashSet<AccessRight>((AccessRight[])Enum.GetValues(typeof(AccessRight)));
 			SdbEnable = true;
-			AlarmClasses = new AlarmClasses(this);
-			AlarmDefinitions = new AlarmDefinitionsList(this);
-			AlarmStateDefinitions = new AlarmStateDefinitionsList(this);
-			FormatSpecificationSets = new FormatSpecificationSetList(this);
-			HmiResources = new HmiResources(this);
-			PlantAreas = new PlantAreas(this);
-			SoundListContainer = new SoundListContainer(this);
+			m_AlarmClasses = new AlarmClasses(this);
+			m_AlarmDefinitions = new AlarmDefinitionsList(this);
+			m_AlarmStateDefinitions = new AlarmStateDefinitionsList(this);
+			m_FormatSpecificationSets = new FormatSpecificationSetList(this);
+			m_HmiResources = new HmiResources(this);
+			m_PlantAreas = new PlantAreas(this);
+			m_SoundListContainer = new SoundListContainer(this);
 		}
 
 		/// <summary>The rights the user has now; CanAccess answers from them.</summary>
-		public HashSet<AccessRight> GrantedRights { get; private set; }
+		public HashSet<AccessRight> GrantedRights { get { return m_GrantedRights; } }
 
 		/// <summary>Adds a controller device to the system.</summary>
 		public StubDevice AddDevice(string name)
@@ -52,16 +61,16 @@ namespace QuataTro.Config.Symbols.Stubs
 		public string Name { get { return m_Name; } }
 		public string WorkingDirectory { get { return m_WorkingDirectory; } }
 		public IEnumerable Devices { get { return m_Devices; } }
-		public bool SdbEnable { get; set; }
+		public bool SdbEnable { get { return m_SdbEnable; } set { m_SdbEnable = value; } }
 		public object Protection { get { return GrantedRights; } }
 
-		public IAlarmClasses AlarmClasses { get; private set; }
-		public IAlarmDefinitionsList AlarmDefinitions { get; private set; }
-		public IAlarmStateDefinitionsList AlarmStateDefinitions { get; private set; }
-		public IFormatSpecificationSetList FormatSpecificationSets { get; private set; }
-		public IHmiResources HmiResources { get; private set; }
-		public IPlantAreas PlantAreas { get; private set; }
-		public ISoundListContainer SoundListContainer { get; private set; }
+		public IAlarmClasses AlarmClasses { get { return m_AlarmClasses; } }
+		public IAlarmDefinitionsList AlarmDefinitions { get { return m_AlarmDefinitions; } }
+		public IAlarmStateDefinitionsList AlarmStateDefinitions { get { return m_AlarmStateDefinitions; } }
+		public IFormatSpecificationSetList FormatSpecificationSets { get { return m_FormatSpecificationSets; } }
+		public IHmiResources HmiResources { get { return m_HmiResources; } }
+		public IPlantAreas PlantAreas { get { return m_PlantAreas; } }
+		public ISoundListContainer SoundListContainer { get { return m_SoundListContainer; } }
 
 		public bool CanAccess(AccessRight right, bool authorize)
 		{

@@ -9,9 +9,13 @@ namespace QuataTro.Automation
 		/// <summary>One reported error.</summary>
 		public class ErrorEntry
 		{
-			public Locator Location;
-			public ErrorType ErrorType;
-			public string Message;
+			private Locator m_Location;
+			private ErrorType m_ErrorType;
+			private string m_Message;
+
+			public Locator Location { get { return m_Location; } set { m_Location = value; } }
+			public ErrorType ErrorType { get { return m_ErrorType; } set { m_ErrorType = value; } }
+			public string Message { get { return m_Message; } set { m_Message = value; } }
 		}
 
 		private readonly List<ErrorEntry> m_Entries = new List<ErrorEntry>();

@@ -15,6 +15,12 @@ namespace QuataTro.Automation
 	/// <summary>The display settings of a variable, taken from it or from its format specification.</summary>
 	public class FormatSpecGetVarSettingsResults
 	{
+		private string m_Units;
+		private int m_Precision;
+		private double m_DisplayHigh;
+		private double m_DisplayLow;
+		private IEnumerationList m_EnumList;
+
 		public FormatSpecGetVarSettingsResults(FormatSpecGetVarSettingsFlags flags, IFormatSpecification formatSpec)
 		{
 			DisplayHigh = double.NaN;
@@ -33,10 +39,10 @@ namespace QuataTro.Automation
 			EnumList = enumList;
 		}
 
-		public string Units { get; set; }
-		public int Precision { get; set; }
-		public double DisplayHigh { get; set; }
-		public double DisplayLow { get; set; }
-		public IEnumerationList EnumList { get; set; }
+		public string Units { get { return m_Units; } set { m_Units = value; } }
+		public int Precision { get { return m_Precision; } set { m_Precision = value; } }
+		public double DisplayHigh { get { return m_DisplayHigh; } set { m_DisplayHigh = value; } }
+		public double DisplayLow { get { return m_DisplayLow; } set { m_DisplayLow = value; } }
+		public IEnumerationList EnumList { get { return m_EnumList; } set { m_EnumList = value; } }
 	}
 }

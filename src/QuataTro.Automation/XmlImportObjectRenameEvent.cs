@@ -13,6 +13,8 @@ namespace QuataTro.Automation
 
 		private readonly string m_OldName;
 		private readonly object m_Target;
+		private string m_NewName;
+		private bool m_KeepExistingReferences;
 
 		private XmlImportObjectRenameEvent(string oldName, string newName, object target)
 		{
@@ -40,7 +42,7 @@ namespace QuataTro.Automation
 
 		public string OldName { get { return m_OldName; } }
 
-		public string NewName { get; set; }
+		public string NewName { get { return m_NewName; } set { m_NewName = value; } }
 
 		/// <summary>The imported object that is renamed.</summary>
 		public object Target { get { return m_Target; } }
@@ -49,6 +51,6 @@ namespace QuataTro.Automation
 		/// Set by the prompt when the existing object keeps the name and its references: the imported
 		/// object is then deleted instead of renamed.
 		/// </summary>
-		public bool KeepExistingReferences { get; set; }
+		public bool KeepExistingReferences { get { return m_KeepExistingReferences; } set { m_KeepExistingReferences = value; } }
 	}
 }

@@ -9,13 +9,14 @@ namespace QuataTro.Util
 	public class DoubleConverterEx : DoubleConverter
 	{
 		private readonly string m_Format;
+		private bool m_ConvertBlankToNan;
 
 		public DoubleConverterEx(string format)
 		{
 			m_Format = format;
 		}
 
-		public bool ConvertBlankToNan { get; set; }
+		public bool ConvertBlankToNan { get { return m_ConvertBlankToNan; } set { m_ConvertBlankToNan = value; } }
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
@@ -42,13 +43,14 @@ namespace QuataTro.Util
 	public class Int32ConverterEx : Int32Converter
 	{
 		private readonly string m_Format;
+		private bool m_ConvertBlankToNegative;
 
 		public Int32ConverterEx(string format)
 		{
 			m_Format = format;
 		}
 
-		public bool ConvertBlankToNegative { get; set; }
+		public bool ConvertBlankToNegative { get { return m_ConvertBlankToNegative; } set { m_ConvertBlankToNegative = value; } }
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
@@ -107,6 +109,7 @@ namespace QuataTro.Util
 	public class VariableDeadbandConverter : DoubleConverter
 	{
 		private readonly bool m_IsBool;
+		private bool m_LongTermDeadBand;
 
 		public VariableDeadbandConverter(bool isBool)
 		{
@@ -114,7 +117,7 @@ namespace QuataTro.Util
 		}
 
 		/// <summary>Whether the converter is for the long-term deadband.</summary>
-		public bool LongTermDeadBand { get; set; }
+		public bool LongTermDeadBand { get { return m_LongTermDeadBand; } set { m_LongTermDeadBand = value; } }
 
 		public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
 		{

@@ -11,10 +11,15 @@ namespace QuataTro.Util
 		/// <summary>One changed property.</summary>
 		public class ChangedValue
 		{
-			public string PropertyName;
-			public object OldValue;
-			public object NewValue;
-			public ChangeEffectLevel ChangeLevel;
+			private string m_PropertyName;
+			private object m_OldValue;
+			private object m_NewValue;
+			private ChangeEffectLevel m_ChangeLevel;
+
+			public string PropertyName { get { return m_PropertyName; } set { m_PropertyName = value; } }
+			public object OldValue { get { return m_OldValue; } set { m_OldValue = value; } }
+			public object NewValue { get { return m_NewValue; } set { m_NewValue = value; } }
+			public ChangeEffectLevel ChangeLevel { get { return m_ChangeLevel; } set { m_ChangeLevel = value; } }
 		}
 
 		private readonly object m_Target;
