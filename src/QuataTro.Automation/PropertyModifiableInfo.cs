@@ -21,7 +21,6 @@ namespace QuataTro.Automation
 		private Modifiable m_Modifiable;
 		private ChangeEffectLevel m_ChangeLevel;
 		private AccessRight m_Access;
-		private object m_DefaultValue;
 		private bool m_Visible = true;
 		private bool m_VisibleInMultipleSelect = true;
 		private TypeConverter m_CustomTypeConverter;
@@ -61,7 +60,6 @@ namespace QuataTro.Automation
 		public PropertyModifiableInfo(string propertyName, Modifiable modifiable, ChangeEffectLevel changeLevel, AccessRight access, object defaultValue, bool visible)
 			: this(propertyName, modifiable, changeLevel, access)
 		{
-			m_DefaultValue = defaultValue;
 			m_Visible = visible;
 		}
 
@@ -77,7 +75,6 @@ namespace QuataTro.Automation
 			m_Modifiable = src.m_Modifiable;
 			m_ChangeLevel = src.m_ChangeLevel;
 			m_Access = src.m_Access;
-			m_DefaultValue = src.m_DefaultValue;
 			m_Visible = src.m_Visible;
 			m_VisibleInMultipleSelect = src.m_VisibleInMultipleSelect;
 			m_CustomTypeConverter = src.m_CustomTypeConverter;
@@ -94,7 +91,6 @@ namespace QuataTro.Automation
 		public string PropertyName { get { return m_PropertyName; } }
 		public AccessRight Access { get { return m_Access; } }
 		public ChangeEffectLevel ChangeLevel { get { return m_ChangeLevel; } }
-		public object DefaultValue { get { return m_DefaultValue; } }
 
 		public Modifiable Modifiable
 		{

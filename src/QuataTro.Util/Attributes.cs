@@ -6,16 +6,8 @@ namespace QuataTro.Util
 	[AttributeUsage(AttributeTargets.Class)]
 	public class PrimaryInterfaceAttribute : Attribute
 	{
-		private readonly Type m_PrimaryInterface;
-
 		public PrimaryInterfaceAttribute(Type primaryInterface)
 		{
-			m_PrimaryInterface = primaryInterface;
-		}
-
-		public Type PrimaryInterface
-		{
-			get { return m_PrimaryInterface; }
 		}
 	}
 
