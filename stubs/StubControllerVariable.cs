@@ -24,5 +24,11 @@ namespace QuataTro.Config.Symbols.Stubs
 		{
 			get { return Prefix + iName; }
 		}
+
+		/// <summary>The tool's controller variables accept every kind of connection, array elements too.</summary>
+		protected override bool OnConnect(ConnectionType2 connectionType, bool arrayElement)
+		{
+			return true;
+		}
 	}
 }

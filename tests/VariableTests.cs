@@ -12,19 +12,6 @@ namespace QuataTro.Config.Symbols.Tests
 {
 	public class VariableTests
 	{
-		/// <summary>A variable of the host tool's kind that may also connect to values and array elements.</summary>
-		private class ElementVariable : Variable
-		{
-			public ElementVariable(string name, DataType type, string value = "") : base(name, type, value)
-			{
-			}
-
-			protected override bool OnConnect(ConnectionType2 connectionType, bool arrayElement)
-			{
-				return true;
-			}
-		}
-
 		private static StubDevice NewDevice()
 		{
 			return new StubSystem("Sys", Path.GetTempPath()).AddDevice("D");
@@ -181,7 +168,7 @@ namespace QuataTro.Config.Symbols.Tests
 		{
 			StubDevice device = NewDevice();
 			Variable old = Add(device, new Variable("Old", DataType.INT), 3);
-			IVariable child = Add(device, new ElementVariable("Child", DataType.INT));
+			IVariable child = Add(device, new StubControllerVariable("Child", DataType.INT));
 			IVariable whole = Add(device, new Variable("Whole", DataType.INT));
 			child.Connection = "Old[2]";
 			whole.Connection = "Old";
@@ -357,7 +344,7 @@ namespace QuataTro.Config.Symbols.Tests
 			StubDevice device = NewDevice();
 			Add(device, new Variable("Arr", DataType.INT), 3, "10,20,30");
 			Add(device, new Variable("Src", DataType.INT, "9"));
-			ElementVariable child = Add(device, new ElementVariable("C", DataType.INT));
+			StubControllerVariable child = Add(device, new StubControllerVariable("C", DataType.INT));
 
 			((IVariable)child).Connection = connection;
 
@@ -377,7 +364,7 @@ namespace QuataTro.Config.Symbols.Tests
 		{
 			StubDevice device = NewDevice();
 			Add(device, new Variable("Arr", DataType.INT), 3, "10,20,30");
-			Variable child = Add(device, elementVariable ? new ElementVariable("C", DataType.INT) : new Variable("C", DataType.INT));
+			Variable child = Add(device, elementVariable ? new StubControllerVariable("C", DataType.INT) : new Variable("C", DataType.INT));
 
 			Assert.Equal(ExceptionResources.ResourceManager.GetString(resource), BaseText(() => ((IVariable)child).Connection = connection));
 			Assert.Equal("", ((IVariable)child).Connection);
@@ -396,7 +383,7 @@ namespace QuataTro.Config.Symbols.Tests
 		{
 			StubDevice device = NewDevice();
 			Add(device, new Variable("P", DataType.INT), targetLength, targetLength > 0 ? "1,2,3" : "1");
-			ElementVariable child = Add(device, new ElementVariable("C", DataType.INT), childLength, childLength > 0 ? "1,2,3" : "1");
+			StubControllerVariable child = Add(device, new StubControllerVariable("C", DataType.INT), childLength, childLength > 0 ? "1,2,3" : "1");
 			((IVariable)child).Connection = connection;
 
 			ErrorContext context = Validate(child, valid);
