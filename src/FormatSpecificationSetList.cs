@@ -380,13 +380,9 @@ namespace QuataTro.Config.Symbols
         }
         #endregion
         #region [ICollection Implementation]
-        /// <summary>
-        /// Copies format specifications, not sets, even though Count and the enumerator work on
-        /// sets.
-        /// </summary>
         public void CopyTo(Array array, int index)
         {
-            m_SpecsDict.Values.CopyTo(array, index);
+            m_SpecSetHash.Values.CopyTo(array, index);
         }
 
         /// <summary>

@@ -2225,11 +2225,11 @@ namespace QuataTro.Config.Symbols
             bool ret = base.Validate(bldContext);
             ILocatable locatable = this;
 
-            // The names "true" and "false" are reported as errors in any letter case, but ret is
-            // not changed.
+            // The names "true" and "false" are reported as errors in any letter case.
             if (string.Compare(iName, "true", true) == 0 || String.Compare(iName, "false", true) == 0)
             {
                 bldContext.ReportError(locatable.Location, ErrorType.Error, SymbolConfigResources.InvalidSymbolName);
+                ret = false;
             }
             ret = ValidateConnection(ret, bldContext);
             // For ANY or ANY_NUM, the whole connection tree except health links is checked against
@@ -2527,7 +2527,7 @@ namespace QuataTro.Config.Symbols
 
             double iSTtempDbval = iShortTermDeadband;
             // The short-term deadband is checked like the long-term one, but with a limit of 100
-            // percent, and a value over that limit does not change ret.
+            // percent.
             if (iSTtempDbval >= 0.0 && iEgdPage == "")
             {
 				bldContext.ReportError(locatable.Location, ErrorType.Error,
@@ -2538,6 +2538,7 @@ namespace QuataTro.Config.Symbols
                     if (iSTtempDbval > 100.0)
                     {
                         bldContext.ReportError(locatable.Location, ErrorType.Error,string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, iSTtempDbval));
+                        ret = false;
                     }
                     if (Double.IsNaN(iDisplayLow) && iFormatSpecification == String.Empty)
                     {
@@ -2628,6 +2629,7 @@ namespace QuataTro.Config.Symbols
                         {
                             bldContext.ReportError(locatable.Location, ErrorType.Severe,
                                 string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, iSTtempDbval));
+                            ret = false;
                         }
                         if (Double.IsNaN(displowval))
                         {

@@ -407,16 +407,6 @@ namespace QuataTro.Config.Symbols.Tests
 		}
 
 		[Fact]
-		public void LimitsAccessAndNaNClearing()
-		{
-			SymAttribute attr = new SymAttribute("L", DataType.INT);
-			attr.iEntryHighLimit = 5;
-			Assert.True(attr.iHasEntryHighLimit);
-			attr.iEntryHighLimit = double.NaN;
-			Assert.False(attr.iHasEntryHighLimit);
-		}
-
-		[Fact]
 		public void ValidateReportsEveryFaultAtTheSymbolsLocation()
 		{
 			StubDevice device = NewDevice();

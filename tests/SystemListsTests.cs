@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -399,6 +400,23 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(ExceptionResources.NameInUse, Assert.Throws<GEException>(() => pressure.Description = "Temperature").ExceptionBaseText);
 			Assert.Equal(ExceptionResources.FormatSpecSetNameInvalid, Assert.Throws<GEException>(() => ((FormatSpecification)tc).FormatSpecificationSetName = "").ExceptionBaseText);
 			Assert.Equal(2, temperature.Count);
+		}
+
+		[Fact]
+		public void CopyToCopiesTheSetsTheListCounts()
+		{
+			StubSystem sys = NewSystem();
+			IFormatSpecification tc, tf;
+			FormatSpecificationSetList list = TemperatureSpecs(sys, out tc, out tf);
+			FormatSpecificationSet flow = (FormatSpecificationSet)list.Add("Flow");
+			flow.Add("F_L", "Metric", "l/s", 0, 5, 1);
+			flow.Add("F_G", "English", "gal/s", 0, 2, 1);
+
+			ArrayList copy = new ArrayList(list);
+
+			Assert.Equal(2, copy.Count);
+			Assert.Contains(flow, copy.ToArray());
+			Assert.Contains(list["Temperature"], copy.ToArray());
 		}
 
 		[Fact]

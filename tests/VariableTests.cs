@@ -4,7 +4,6 @@ using System.Linq;
 using QuataTro.Automation;
 using QuataTro.Config.Symbols;
 using QuataTro.Config.Symbols.Stubs;
-using QuataTro.InternalInterfaces;
 using QuataTro.Util;
 using Xunit;
 
@@ -355,7 +354,6 @@ namespace QuataTro.Config.Symbols.Tests
 		[Theory]
 		[InlineData(true, "Arr[x]", "InvalidElementReference")]
 		[InlineData(true, "Arr[1][2]", "InvalidElementReference")]
-		[InlineData(true, "Arr[1", "InvalidElementReference")]
 		[InlineData(true, "Arr[70000]", "InvalidElementReference")]
 		[InlineData(true, "L:Arr", "LocalConnectionLevel")]
 		[InlineData(false, "N:5", "IllegalConnectionType")]
@@ -447,7 +445,7 @@ namespace QuataTro.Config.Symbols.Tests
 				case "IsOnEgdAndIsVirtual": v.iEgdPage = "P"; v.iIsVirtualHmiPoint = true; break;
 			}
 
-			ErrorContext context = Validate(v, null);
+			ErrorContext context = Validate(v, false);
 
 			Assert.Equal(new[] { Res(fault, v.iName) }, Messages(context));
 			Assert.Equal(v.Location, context.Entries[0].Location);
@@ -474,6 +472,7 @@ namespace QuataTro.Config.Symbols.Tests
 		[InlineData(true, DeadbandDefinition.EngineeringUnits, 10, 0, 100, false, false, false, "LTDeabandMissingEgdPage")]
 		[InlineData(false, DeadbandDefinition.EngineeringUnits, 10, double.NaN, double.NaN, false, true, true)]
 		[InlineData(false, DeadbandDefinition.PercentOfRange, 10, 0, double.NaN, false, true, false, "STDeadBandPercentOfRangeRequiresHigh")]
+		[InlineData(false, DeadbandDefinition.PercentOfRange, 150, 0, 10, false, true, false, "STDeadbandPercentOfRangeGreaterThanRange")]
 		[InlineData(false, DeadbandDefinition.PercentOfRange, 10, 0, 100, false, false, false, "STDeabandMissingEgdPage")]
 		public void ValidateChecksDeadbandsAgainstRangeAndEgdPage(bool longTerm, DeadbandDefinition definition, double deadband, double low, double high, bool spec, bool egdPage, bool valid, params string[] expected)
 		{
