@@ -233,7 +233,7 @@ namespace QuataTro.Config.Symbols
         //
         // IProtected members, via ISystem
         //
-        public bool CanAccess(AccessRight right, bool authorize) { return m_Sys != null  &&  m_Sys.Protection != null &&  m_Sys.CanAccess(right, authorize); }
+        public bool CanAccess(AccessRight right, bool authorize) { return m_Sys != null  &&  (m_Sys.Protection == null ||  m_Sys.CanAccess(right, authorize)); }
 
         //
         // ILocatable members

@@ -295,11 +295,13 @@ namespace QuataTro.Config.Symbols
 				modInfo.Modifiable = Modifiable.Yes;
 			}
 
-			// Without a parent this gets no class picker. With one, the picker is set on the
-			// returned info, which for AlarmClassName may be the shared entry when no clone was
-			// made, so the last parent's class list is left on it.
+			// Without a parent this gets no class picker. With one, the picker is set on a clone,
+			// so the shared entry keeps no parent's class list.
 			if (propName == "AlarmClassName" && m_ParentAlarmDef != null)
+			{
+				modInfo = modInfo.Clone();
 				modInfo.CustomTypeConverter = new StringSelectConverter(m_ParentAlarmDef.SystemAlarmClasses, true);
+			}
 
 
 			return modInfo;

@@ -98,13 +98,13 @@ namespace QuataTro.Config.Symbols
 
 
 		/// <summary>
-		/// Returns true even when the definition was not in the list.
+		/// Returns false when the definition was not in the list.
 		/// </summary>
 		public bool Remove(IAlarmDefinition alarmDefintion)
 		{
 			if(m_AlarmDefinitons.Values.Contains(alarmDefintion))
-				m_AlarmDefinitons.Remove(alarmDefintion.AlarmDefinitionName);
-			return true;
+				return m_AlarmDefinitons.Remove(alarmDefintion.AlarmDefinitionName);
+			return false;
 		}
 
 		public int Count

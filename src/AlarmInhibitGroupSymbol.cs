@@ -33,9 +33,10 @@ namespace QuataTro.Config.Symbols
         // rules, so the device-specific and library brace rules do not apply.
         Symbol alarmSymbol = new Symbol();
         alarmSymbol.ValidateName(value);
-        // The duplicate check runs against the parent's dictionary, so assigning the group's
-        // current name again is rejected once the group is registered.
-        if (m_ParentInhibitGrpContainer != null && m_ParentInhibitGrpContainer.AlarmInhibitGroupDictionary.ContainsKey(value))
+        // The duplicate check runs against the parent's dictionary; the group's own entry is no
+        // duplicate, so assigning its current name again is allowed.
+        if (m_ParentInhibitGrpContainer != null && m_ParentInhibitGrpContainer.AlarmInhibitGroupDictionary.ContainsKey(value)
+          && m_ParentInhibitGrpContainer.AlarmInhibitGroupDictionary[value] != this)
         {
           throw new GEException(ExceptionResources.AddNameInUse, null, value);
         }

@@ -125,16 +125,16 @@ namespace QuataTro.Config.Symbols
         }
 
         /// <summary>
-        /// Reports true whether or not anything was removed.
+        /// Reports false when nothing was removed.
         /// </summary>
         public bool Remove(IAlarmStateDefinition alarmStateDefintion)
         {
             if (this.m_AlarmStateDefinitons.Values.Contains(alarmStateDefintion))
             {
-                m_AlarmStateDefinitons.Remove(alarmStateDefintion.AlarmStateDefinitionName);
+                return m_AlarmStateDefinitons.Remove(alarmStateDefintion.AlarmStateDefinitionName);
             }
 
-            return true;
+            return false;
         }
 
         public int Count

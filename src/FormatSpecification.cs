@@ -433,10 +433,12 @@ namespace QuataTro.Config.Symbols
             // measurement systems and set names present at the time the editor opens.
             if (propName == "MeasurementSystem" && m_OwningSet != null && m_OwningSet.FormatSpecificationSetList != null)
             {
+                info = info.Clone();
                 info.CustomTypeConverter = new StringSelectConverterWithGetChoiceHandler(new GetStringChoicesHandler(OnGetOwnerMeasurementSystemNames), true);
             }
             else if (propName == "FormatSpecificationSetName" && m_OwningSet != null)
             {
+                info = info.Clone();
                 info.CustomTypeConverter = new StringSelectConverterWithGetChoiceHandler(new GetStringChoicesHandler(OnGetFormatSpecSetNames), true);
             }
 

@@ -140,8 +140,12 @@ namespace QuataTro.Config.Symbols
         /// </summary>
         public QuataTro.Automation.IFormatSpecificationSet Add(QuataTro.Automation.IFormatSpecificationSet specSet)
         {
-            // The set is registered first, then its specifications one by one. If a specification
-            // name clashes, the set and any specifications added before the clash stay registered.
+            // Specification names are checked before anything is registered, so on a clash the
+            // list is left unchanged. Then the set is registered, and its specifications one by one.
+            foreach (QuataTro.Automation.IFormatSpecification formatSpec in specSet as System.Collections.IEnumerable)
+                if (this.m_SpecsDict.Contains(formatSpec.Name))
+                    throw new QuataTro.Automation.GEException(QuataTro.Automation.ExceptionResources.AddNameInUse, formatSpec.Name);
+
             try
             {
                 this.m_SpecSetHash.Add(specSet.Description, specSet);
@@ -465,8 +469,8 @@ namespace QuataTro.Config.Symbols
         public QuataTro.Automation.IFormatSpecification GetFormatSpecification(string specName)
         {
             // Returns null for an unknown or missing name, because of the "as" cast on the
-            // dictionary lookup.
-            return m_SpecsDict[specName] as QuataTro.Automation.IFormatSpecification;
+            // dictionary lookup; a null name is not looked up.
+            return specName == null ? null : m_SpecsDict[specName] as QuataTro.Automation.IFormatSpecification;
         }
 
         /// <summary>
@@ -770,7 +774,8 @@ namespace QuataTro.Config.Symbols
                 }
 
                 // Offers the known measurement systems as a drop-down list, rebuilt on each call
-                // through OnGetMeasurementSystemNames.
+                // through OnGetMeasurementSystemNames, on a clone so the shared entry keeps none.
+                pmi = pmi.Clone();
                 pmi.CustomTypeConverter = new StringSelectConverterWithGetChoiceHandler(new GetStringChoicesHandler(OnGetMeasurementSystemNames), false);
             }
 

@@ -163,7 +163,7 @@ namespace QuataTro.Config.Symbols
 				// at least one top-level area, "Plant".
 				if (m_PlantAreaCollection.Count == 0)
 				{
-					m_PlantAreaCollection.Add("Plant", null);
+					m_PlantAreaCollection.Add("Plant", null).RootContainer = this;
 				}
 			}
 		}
@@ -304,12 +304,11 @@ namespace QuataTro.Config.Symbols
                         return true;
                     }
                     
-                    // A leading dot marks an older file; every dot is turned into a space and the
-                    // ends trimmed, so ".Plant" becomes "Plant", but ".Plant.Hall" becomes the
-                    // single name "Plant Hall", not two levels.
+                    // A leading dot marks an older file; it is dropped and the ends trimmed, so
+                    // ".Plant" becomes "Plant" and ".Plant.Hall" the two levels "Plant.Hall".
                     if (pathvalue.StartsWith(".")) // some code fails if there is .plant in the name, which is true for older config files
                     {
-                        pathvalue = pathvalue.Replace('.', ' ').Trim();
+                        pathvalue = pathvalue.TrimStart('.').Trim();
                     }
 
                     string[] reachedsplit = pathvalue.Split(pathdelimiter);

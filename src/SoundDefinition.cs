@@ -540,7 +540,7 @@ namespace QuataTro.Config.Symbols
                     // returns false instead of throwing.
                     if (!m_ParentContainer.SoundList.ContainsKey(theString))
                     {
-                        PropertyModifiableInfo pmi = GetPropertyModifiableInfo("Name", false);
+                        PropertyModifiableInfo pmi = PropertyModifiableInfo.CheckModify("Name", this);
                         m_ParentContainer.SoundList.Remove(this.Name);
                         urec.AddChangedValue("Name", this.Name, theString, pmi.ChangeLevel);
                         this.Name = theString;

@@ -56,8 +56,9 @@ namespace QuataTro.Config.Symbols
 			catch (GEException)
 			{
 				// Something went wrong while updating the names, so restore the name
-				// to the original.
-				iSetName(origName);
+				// to the original, unless this already was the restore.
+				if (origName != value)
+					iSetName(origName);
 				throw;
 			}
 		}

@@ -276,24 +276,29 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Null(m_Device.RootList.Find(old, 2));
 		}
 
-		// A sound rename re-keys the container; a name already taken is skipped.
+		// A sound rename re-keys the container; a name already taken, or a name the user may not
+		// modify, is skipped.
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void SoundReplaceRenamesAndReKeysUnlessTheNameIsTaken(bool taken)
+		[InlineData(false, true)]
+		[InlineData(true, true)]
+		[InlineData(false, false)]
+		public void SoundReplaceRenamesAndReKeysUnlessTheNameIsTakenOrNotModifiable(bool taken, bool granted)
 		{
 			SoundListContainer sounds = (SoundListContainer)m_Sys.SoundListContainer;
 			SoundDefinition horn = (SoundDefinition)AddSound(sounds, "Horn1");
 			if (taken)
 				AddSound(sounds, "Siren1");
+			if (!granted)
+				m_Sys.GrantedRights.Clear();
 
 			IUndoRecord undo;
 			ChangeEffectLevel level;
-			Assert.Equal(!taken, horn.Replace("Horn", "Siren", HowToSearch.Contains, SearchOptions.None, new SearchResults(), out undo, out level));
+			bool renamed = !taken && granted;
+			Assert.Equal(renamed, horn.Replace("Horn", "Siren", HowToSearch.Contains, SearchOptions.None, new SearchResults(), out undo, out level));
 
-			Assert.Equal(taken ? "Horn1" : "Siren1", horn.Name);
+			Assert.Equal(renamed ? "Siren1" : "Horn1", horn.Name);
 			Assert.Same(horn, sounds.SoundList[horn.Name]);
-			if (!taken)
+			if (renamed)
 				Assert.Equal(new[] { Change("Name", "Horn1", "Siren1", ChangeEffectLevel.PreValidate) }, Changes(undo));
 			else
 				Assert.Null(undo);

@@ -444,6 +444,8 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(0, english.Precision);
 			Assert.Equal("K", own.Units);
 			Assert.Equal(3, own.Precision);
+			temp.iFormatSpecification = null;
+			Assert.Equal("K", list.Arbritrate(temp, all, "English").Units);
 			Assert.Throws<ArgumentNullException>(() => list.Arbritrate(null, all, null));
 		}
 

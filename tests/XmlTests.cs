@@ -186,6 +186,8 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Empty(((FormatSpecificationSetList)sys.FormatSpecificationSets).FormatSpecificationSetNames);
 			Assert.Equal(0, ((HmiResources)sys.HmiResources).Count);
 			Assert.Equal(new[] { "Plant" }, ((PlantAreas)sys.PlantAreas).AreaArray());
+			IPlantArea plant = ((PlantAreaCollection)((PlantAreas)sys.PlantAreas).Areas).Find("Plant");
+			Assert.Equal("PlantArea:Hall", ((PlantArea)plant.Areas.Add("Hall", plant)).Location[3]);
 			Assert.Empty(((SoundListContainer)sys.SoundListContainer).SoundList);
 			Assert.False(Directory.Exists(m_Dir));
 		}
@@ -217,7 +219,7 @@ namespace QuataTro.Config.Symbols.Tests
 			File.WriteAllText(Path.Combine(m_Dir, PlantAreas.FileName), "<PlantAreas><PlantAreaPath Path=\".Plant.Hall\" /></PlantAreas>");
 			PlantAreas areas = (PlantAreas)new StubSystem("S", m_Dir).PlantAreas;
 			areas.Open();
-			Assert.Equal(new[] { "Plant Hall" }, areas.AreaArray());
+			Assert.Equal(new[] { "Plant", "Plant.Hall" }, areas.AreaArray());
 		}
 
 		[Theory]
