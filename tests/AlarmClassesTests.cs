@@ -23,8 +23,8 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(SymbolConfigResources.AlarmClassDescAlarm, alarm.iDescription);
 			Assert.Equal("Alarm", alarm.iDescription);
 			Assert.Equal(Color.Red, ((IAlarmClass)alarm).AlarmBackgroundColor);
-			Assert.Equal(Color.Teal, ((IAlarmClass)classes["System"]).AlarmBackgroundColor);
-			Assert.Equal(Color.Yellow, ((IAlarmClass)classes["Event"]).AlarmBackgroundColor);
+			Assert.Equal(Color.Teal, classes["System"].AlarmBackgroundColor);
+			Assert.Equal(Color.Yellow, classes["Event"].AlarmBackgroundColor);
 		}
 
 		[Fact]

@@ -45,7 +45,7 @@ namespace QuataTro.Config.Symbols.Tests
 				Assert.Contains(o, actual);
 		}
 
-		// Job 1: search a symbol tree and each system list.
+		// Search a symbol tree and each system list.
 		[Fact]
 		public void SearchFindsExactlyTheMatchingObjectsOfTheTreeAndOfEachSystemList()
 		{
@@ -110,7 +110,7 @@ namespace QuataTro.Config.Symbols.Tests
 				.Select(c => Change(c.PropertyName, c.OldValue, c.NewValue, c.ChangeLevel)).ToArray();
 		}
 
-		// Job 2: replace in a symbol tree, with the undo record and the change level.
+		// Replace in a symbol tree, with the undo record and the change level.
 		[Fact]
 		public void ReplaceChangesNamesDescriptionsAndValuesAndRecordsEachChange()
 		{
@@ -145,7 +145,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(ChangeEffectLevel.PROJECT, level);
 		}
 
-		// Job 3: an object's Location, handed to Find on its container, gives back the object.
+		// An object's Location, handed to Find on its container, gives back the object.
 		[Fact]
 		public void FindByLocationGivesBackTheObjectInTreesAndSystemLists()
 		{
@@ -156,7 +156,7 @@ namespace QuataTro.Config.Symbols.Tests
 			inner.Add(speed);
 			Assert.Same(pump, root.Find(pump.Location, 2));
 			Assert.Same(speed, root.Find(speed.Location, 2));
-			Assert.Same(inner, root.Find(((Symbol)inner).Location, 2));
+			Assert.Same(inner, root.Find(inner.Location, 2));
 
 			AlarmClass trip = (AlarmClass)((AlarmClasses)m_Sys.AlarmClasses).Add("Interlock");
 			Assert.Same(trip, ((AlarmClasses)m_Sys.AlarmClasses).Find(trip.Location, 2));

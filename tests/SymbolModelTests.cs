@@ -27,7 +27,6 @@ namespace QuataTro.Config.Symbols.Tests
 			return Assert.Throws<GEException>(action).ExceptionBaseText;
 		}
 
-		// J1
 		[Fact]
 		public void TreeFindsByDottedNameAndRemoveClearsAndDetaches()
 		{
@@ -71,7 +70,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Null(level.RootList);
 		}
 
-		// J2
 		[Theory]
 		[InlineData("", "BlankName")]
 		[InlineData("a b", "InvalidCharacterInName")]
@@ -106,7 +104,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(ExceptionResources.InvalidCharacterInName, BaseText(() => new Variable("x{y.z}")));
 		}
 
-		// J3
 		[Fact]
 		public void RenameRekeysTheOwnerAndChildFullNames()
 		{
@@ -160,7 +157,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Same(a, device.RootList["B"]);
 		}
 
-		// J4
 		[Fact]
 		public void EditsRunUnderTheDevicesAccessRights()
 		{
@@ -239,7 +235,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(Modifiable.Create, alarm.GetPropertyModifiableInfo("Name", true).Modifiable);
 			Assert.Equal(Modifiable.Create, alarm.GetPropertyModifiableInfo("Description", true).Modifiable);
 			Assert.Equal(ExceptionResources.PropertyNotModifiable, BaseText(() => ((IHmiResource)alarm).Name = "Other"));
-			((IHmiResource)resources["Pump"]).Name = "Fan";
+			resources["Pump"].Name = "Fan";
 			Assert.NotNull(resources["fan"]);
 		}
 
@@ -267,7 +263,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.IsType<SymbolValueCulturallyAwareConverter>(new Symbol("S").GetPropertyModifiableInfo("Value", true).CustomTypeConverter);
 		}
 
-		// J10
 		[Fact]
 		public void EnumerationValuesRoundTripAndGiveTheInitialValue()
 		{
@@ -315,7 +310,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Single(list);
 		}
 
-		// J11
 		[Fact]
 		public void AttributeListJoinsItsOwnerAndBoolAttributesRead()
 		{
@@ -339,7 +333,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Null(owner["Attrs"]);
 		}
 
-		// Rules of J10/J11: a named list that emptied re-joins its owner on its next first item,
+		// A named list that emptied re-joins its owner on its next first item,
 		// and a rename of its only item keeps it there.
 		[Theory]
 		[InlineData(false)]
@@ -370,7 +364,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(2.5, new SymAttribute("R", DataType.REAL, "2.5").NumValue);
 		}
 
-		// J12
 		[Fact]
 		public void ArrayLengthRepadsOrCutsTheValue()
 		{
@@ -466,7 +459,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(1, context.Errors);
 		}
 
-		// J13
 		[Fact]
 		public void CloneCopiesFieldsWithoutOwnerAndWithIndependentEnumerations()
 		{
@@ -520,7 +512,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("On", onCopy.iName);
 		}
 
-		// J14
 		[Fact]
 		public void UndefinedVariablesComeAndGo()
 		{

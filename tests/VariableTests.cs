@@ -58,7 +58,6 @@ namespace QuataTro.Config.Symbols.Tests
 			return Assert.Throws<GEException>(action).ExceptionBaseText;
 		}
 
-		// J25
 		[Fact]
 		public void DisplayFormatAndHmiSettingsAreChangedThroughIVariable()
 		{
@@ -97,7 +96,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("degC", iv.Units);
 		}
 
-		// J26
 		[Fact]
 		public void AlarmDefinitionEventHoldAndDeadbandSettingsFollowTheSystemsChoices()
 		{
@@ -136,7 +134,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(-1.0, trip.ShortTermDeadband);
 		}
 
-		// J27
 		[Fact]
 		public void ConnectionLinksDetachesRefusesAndRelinksAnUndefinedName()
 		{
@@ -161,7 +158,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("", ic.Connection);
 		}
 
-		// J30
 		[Fact]
 		public void RenameRewritesConnectedChildrenAndArrayLengthRecordsTheValueChange()
 		{
@@ -193,7 +189,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(new object[] { "Value", "1,2,3", "1,2" }, new[] { valueChange.PropertyName, valueChange.OldValue, valueChange.NewValue });
 		}
 
-		// Rules of J30: the last occurrence of the old name is rewritten, and only a local variable writes "L:".
+		// The last occurrence of the old name is rewritten, and only a local variable writes "L:".
 		[Theory]
 		[InlineData("Box", "X", Scope.GlobalScope, "Box.X", "Y", "Box.Y")]
 		[InlineData(null, "Src", Scope.None, "Src", "Src2", "Src2")]
@@ -215,7 +211,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Same(source, child.ConnectedVariable);
 		}
 
-		// J28
 		[Fact]
 		public void ValidateReportsNamesTheSystemDoesNotDefineAtTheVariablesLocation()
 		{
@@ -239,7 +234,6 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.All(context.Entries, e => Assert.Equal(v.Location, e.Location));
 		}
 
-		// J31
 		[Fact]
 		public void SearchFindsAndReplaceChangesTheVariablesOwnFieldsInOneUndoRecord()
 		{
@@ -281,7 +275,6 @@ namespace QuataTro.Config.Symbols.Tests
 			return string.Join(";", all);
 		}
 
-		// J32, J33
 		[Fact]
 		public void ExportImportAndCloneKeepEverySetting()
 		{
@@ -331,7 +324,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(Settings(v, false), Settings((Variable)v.Clone(), false));
 		}
 
-		// Rules of J27: the prefix picks the kind, "[n]" the element, and the initial value comes through the link.
+		// The prefix picks the kind, "[n]" the element, and the initial value comes through the link.
 		[Theory]
 		[InlineData("N:5", "N:5", -1, "5")]
 		[InlineData("e:Red", "E:Red", -1, "")]
@@ -368,7 +361,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal("", ((IVariable)child).Connection);
 		}
 
-		// Rules of J28 on connections; the first row is the slip mended in ValidateConnection.
+		// On connections, the first row is the slip mended in ValidateConnection.
 		[Theory]
 		[InlineData(0, 3, "P[2]", true)]
 		[InlineData(3, 3, "P[1]", false, "ArrayConnectionsCantHaveIndex", "C", "P")]
@@ -389,7 +382,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(expected.Length == 0 ? new string[0] : new[] { Res(expected[0], expected.Skip(1).ToArray()) }, Messages(context));
 		}
 
-		// Rules of J28: the data types a connection may join.
+		// The data types a connection may join.
 		[Theory]
 		[InlineData("INT", "INT", true)]
 		[InlineData("DINT", "INT", false)]
@@ -408,7 +401,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(compatible ? new string[0] : new[] { Res("IncompatibleType", "C", "P", childType, targetType) }, Messages(context));
 		}
 
-		// Rules of J28: each fault once, at the variable's location, with its message.
+		// Each fault once, at the variable's location, with its message.
 		[Theory]
 		[InlineData("AlarmNotGlobal", "REAL")]
 		[InlineData("EventNotGlobal", "BOOL")]
@@ -451,7 +444,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(v.Location, context.Entries[0].Location);
 		}
 
-		// Rules of J28: a control constant needs a value, or the variable fails validation.
+		// A control constant needs a value, or the variable fails validation.
 		[Fact]
 		public void ControlConstantWithoutAValueFailsValidation()
 		{
@@ -461,7 +454,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(new[] { Res("ControlConstantInitialValueRequired", "V") }, Messages(Validate(v, false)));
 		}
 
-		// Rules of J28: deadbands against the display range (from the limits or the format specification) and the EGD page.
+		// Deadbands against the display range (from the limits or the format specification) and the EGD page.
 		[Theory]
 		[InlineData(true, DeadbandDefinition.EngineeringUnits, 40, 0, 100, false, true, true)]
 		[InlineData(true, DeadbandDefinition.EngineeringUnits, 60, 0, 100, false, true, false, "LTDeadbandGreaterThanRange")]
@@ -499,7 +492,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(expected.Select(r => Res(r, "V", deadband, high - low)), Messages(context));
 		}
 
-		// Rules of J26: a BOOL deadband is 0 or 1, a negative one clears it; other types take any value.
+		// A BOOL deadband is 0 or 1, a negative one clears it; other types take any value.
 		[Theory]
 		[InlineData("BOOL", 1, 1)]
 		[InlineData("BOOL", 1.5, double.NaN)]
@@ -519,7 +512,7 @@ namespace QuataTro.Config.Symbols.Tests
 			Assert.Equal(stored, v.LongTermDeadband);
 		}
 
-		// Rules of J26/J29: settings a variable's kind does not allow are refused under change tracking.
+		// Settings a variable's kind does not allow are refused under change tracking.
 		[Theory]
 		[InlineData("REAL", "EnableHH")]
 		[InlineData("REAL", "IsEvent")]
