@@ -488,7 +488,7 @@ namespace QuataTro.Config.Symbols
 				m_PropertyInfoList.Add(new PropertyModifiableInfo("BlinkEnabled",Modifiable.SymbolProp, ChangeEffectLevel.Graphics));
 			}
 
-			PropertyModifiableInfo ret = (PropertyModifiableInfo) m_PropertyInfoList[propName];
+			PropertyModifiableInfo ret = m_PropertyInfoList[propName];
 
 			if(ret==null)
 			{
@@ -499,13 +499,13 @@ namespace QuataTro.Config.Symbols
 				{
 					if(propName=="Name"||propName=="Description")
 					{
-						ret= (PropertyModifiableInfo) ret.Clone();
+						ret= ret.Clone();
 						ret.Modifiable= Modifiable.Runtime;
 					}
 				}
 				else if(ret!=null && ret.Modifiable==Modifiable.SymbolDef)
 				{
-					ret= (PropertyModifiableInfo) ret.Clone();
+					ret= ret.Clone();
 					ret.Modifiable= Modifiable.SymbolProp;
 				}
 			}
@@ -531,7 +531,7 @@ namespace QuataTro.Config.Symbols
 					e[0] = "";
 					soundReferences.CopyTo(e,1);
 
-					ret= (PropertyModifiableInfo) ret.Clone();
+					ret= ret.Clone();
 					ret.CustomTypeConverter = new QuataTro.Util.StringSelectConverter(e, false); 
 				}
 			}
@@ -544,7 +544,7 @@ namespace QuataTro.Config.Symbols
 			{
 				if(m_AlarmClassOwnerList != null && m_AlarmClassOwnerList.CanAccess(ret.Access, authorizeModify))		
 				{
-					ret= (PropertyModifiableInfo) ret.Clone();
+					ret= ret.Clone();
 					ret.Modifiable = Modifiable.SymbolDef;
 				}
 			}

@@ -129,7 +129,7 @@ namespace QuataTro.Config.Symbols
       {
         // The shared list entry is cloned before downgrading, so one group's denied access never
         // alters the cached info seen by others.
-        PropertyModifiableInfo tempResult = retVal.Clone() as PropertyModifiableInfo;
+        PropertyModifiableInfo tempResult = retVal.Clone();
         tempResult.Modifiable = Modifiable.NONE;
         retVal = tempResult;
       }
@@ -1371,7 +1371,7 @@ namespace QuataTro.Config.Symbols
       // symbol does not leak into the shared list.
       if (retVal.Modifiable == Modifiable.READ_WRITE && !CanAccess(retVal.Access, authorizeModify))
       {
-        PropertyModifiableInfo tempResult = retVal.Clone() as PropertyModifiableInfo;
+        PropertyModifiableInfo tempResult = retVal.Clone();
         tempResult.Modifiable = Modifiable.NONE;
         retVal = tempResult;
       }

@@ -191,11 +191,9 @@ namespace QuataTro.Config.Symbols
 			// The result always has one slot per name, with null where a name is absent; duplicate
 			// names give the same attribute in each slot.
 			IAttribute[] attrs = new IAttribute[names.Length];
-			IAttribute attr;
 			for (int i=0; i < names.Length; i++)
 			{
-				attr = this[names[i]];
-				attrs[i] = attr;
+				attrs[i] = this[names[i]];
 			}
 			return attrs;
 		}

@@ -934,8 +934,7 @@ namespace QuataTro.Config.Symbols
 						// values are joined, so it is rejected.
 						if (value[i].Length> 0 && value[i].IndexOf(",") >= 0 )
 						{
-							string fmt = ExceptionResources.InvalidCharacter;
-							throw new GEException(fmt, ",", value[i]);
+							throw new GEException(ExceptionResources.InvalidCharacter, ",", value[i]);
 						}
 
 						sb.Append(value[i]);

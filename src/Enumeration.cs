@@ -18,14 +18,13 @@ namespace QuataTro.Config.Symbols
 		}
 
 		public Enumeration(IEnumeration src)
-			: base((ISymbol)src)
+			: base(src)
 		{
 		}
 
 		public override object Clone()
 		{
-			IEnumeration clone = new Enumeration(this);
-			return clone;
+			return new Enumeration(this);
 		}
 
 		protected override string ValidNameCharacters

@@ -42,7 +42,7 @@ namespace QuataTro.Config.Symbols
 		public virtual IEnumeration Add(string name)
 		{
 			IEnumeration iEnumeration = new Enumeration(name);
-			this.Add((Enumeration)iEnumeration); // calls base, which calls callbacks to Empty and Add
+			this.Add(iEnumeration); // calls base, which calls callbacks to Empty and Add
 			return iEnumeration;
 		}
 
@@ -106,8 +106,7 @@ namespace QuataTro.Config.Symbols
 			{
 				// A name not in the list leaves the result whatever the indexer on m_List returns
 				// for a missing key.
-				IEnumeration iEnumeration = this[names[i]];
-				output[i] = iEnumeration;
+				output[i] = this[names[i]];
 			}
 			return output;
 		}

@@ -153,8 +153,7 @@ namespace QuataTro.Config.Symbols
 			{
 				// A missing name yields a null entry rather than an exception, so the result
 				// always has names.Length slots.
-				ISymbol sym = this[names[i]];
-				subset[i] = sym;
+				subset[i] = this[names[i]];
 			}
 			return subset;
 		}

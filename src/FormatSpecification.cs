@@ -47,7 +47,7 @@ namespace QuataTro.Config.Symbols
         /// </summary>
         public override bool CanAccess(AccessRight right, bool authorize)
         {
-            return (m_OwningSet != null && m_OwningSet.TheSystem != null && ((IProtected)m_OwningSet.TheSystem).CanAccess(right,authorize));
+            return (m_OwningSet != null && m_OwningSet.TheSystem != null && m_OwningSet.TheSystem.CanAccess(right,authorize));
         }
         
 
@@ -223,9 +223,6 @@ namespace QuataTro.Config.Symbols
                     throw new GEException(ExceptionResources.FormatSpecSetNameInvalid, null, "");
 
                 m_FormatSpecSetName = value;
-                // The getter prefers the owning set's description over the stored name, so this
-                // reads the current set's name, not the new value.
-                string strFormatName = FormatSpecificationSetName;
 
                 FormatSpecificationSetList owningList = null;
                 FormatSpecificationSet oldSet = null;
@@ -425,7 +422,7 @@ namespace QuataTro.Config.Symbols
             }
 
             // Properties not listed here fall back to the base class.
-            PropertyModifiableInfo info = (PropertyModifiableInfo)m_PropertyInfoList[propName];
+            PropertyModifiableInfo info = m_PropertyInfoList[propName];
             if (info == null)
                 info = base.GetPropertyModifiableInfo(propName, authorizeModify);
 
@@ -762,8 +759,8 @@ namespace QuataTro.Config.Symbols
 
             if ((flags & FormatSpecGetVarSettingsFlags.Enumerations) == FormatSpecGetVarSettingsFlags.Enumerations)
             {
-                if (((IConfigurableSymbol)var).HasEnumerations)
-                    results.EnumList = ((IConfigurableSymbol)var).Enumerations;
+                if (var.HasEnumerations)
+                    results.EnumList = var.Enumerations;
                 else
                     results.EnumList = ((FormatSpecification)arbritrateSpec).iEnumerations;
             }
@@ -873,7 +870,7 @@ namespace QuataTro.Config.Symbols
         public IEnumerator GetEnumerator()
         {
             Stack<IEnumerator> stack = new Stack<IEnumerator>(); //Initial item in the list
-            stack.Push(((IEnumerable)m_List).GetEnumerator());
+            stack.Push(m_List.GetEnumerator());
             
             while (stack.Count > 0) 
             { 
@@ -903,7 +900,7 @@ namespace QuataTro.Config.Symbols
                     // The child enumerator is pushed on top, so its items come before the parent's
                     // remaining items.
                     if (newList != null)
-                        stack.Push(((IEnumerable)newList).GetEnumerator()); //If it is another list then we add it to the queue after the current. Basically depth first
+                        stack.Push(newList.GetEnumerator()); //If it is another list then we add it to the queue after the current. Basically depth first
                 }
                 else
                     stack.Pop(); //at the end of the list we get rid of this enumerator

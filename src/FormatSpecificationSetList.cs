@@ -302,9 +302,7 @@ namespace QuataTro.Config.Symbols
             if (!this.GetConversionFactors(srcFmtSpec, destFmtSpec, out fac, out off))
                 return double.NaN;
 
-            double valTemp = ((double)val) * fac + off;
-
-            return valTemp;
+            return val * fac + off;
         }
 
         /// <summary>
@@ -619,7 +617,7 @@ namespace QuataTro.Config.Symbols
         {
             get
             {
-                return ((QuataTro.Automation.ILocatable)m_Sys).Location.Add(LocatorID);
+                return m_Sys.Location.Add(LocatorID);
             }
         }
 
@@ -984,7 +982,7 @@ namespace QuataTro.Config.Symbols
 
             FormatSpecification newOne = new FormatSpecification(this, specName, measurementSystem, unitsDisplayString, engineeringMin, engineeringMax, precision);
 
-            this.Add((QuataTro.Automation.IFormatSpecification)newOne);
+            this.Add(newOne);
 
             return newOne;
         }

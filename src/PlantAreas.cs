@@ -95,8 +95,7 @@ namespace QuataTro.Config.Symbols
 			ArrayList areapathlist = new ArrayList();
 
 			BuildAreaPath(m_PlantAreaCollection, "", areapathlist);
-			string[] stringarray = (string[])areapathlist.ToArray(typeof(string));
-			return stringarray;
+			return (string[])areapathlist.ToArray(typeof(string));
 		}
 
 		#region IPlantAreas interface

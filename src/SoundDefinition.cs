@@ -348,7 +348,7 @@ namespace QuataTro.Config.Symbols
             {
                 pmiResult = pmiResult.Clone(); // We clone so we don't directly alter the static object
                 if (m_Sys != null)
-                    pmiResult.Modifiable = ((IProtected)m_Sys).CanAccess(pmiResult.Access, authorizeModify) ? Modifiable.Yes : Modifiable.No;
+                    pmiResult.Modifiable = m_Sys.CanAccess(pmiResult.Access, authorizeModify) ? Modifiable.Yes : Modifiable.No;
                 else
                     pmiResult.Modifiable = Modifiable.Yes;
             }

@@ -182,7 +182,7 @@ namespace QuataTro.Config.Symbols
         {
             get
             {
-                return ((ILocatable)m_Sys).Location.Add(LocatorID);
+                return m_Sys.Location.Add(LocatorID);
             }
         }
 

@@ -501,7 +501,7 @@ namespace QuataTro.Config.Symbols
             }
             else if (propName == ShortTermDeadbandDefinitionKey || propName == LongTermDeadbandDefinitionKey)
             {
-                if ((DataType)iDataType == DataType.BOOL)
+                if (iDataType == DataType.BOOL)
                 {
                     info = info.Clone();
                     info.Modifiable = Modifiable.No;
@@ -515,7 +515,7 @@ namespace QuataTro.Config.Symbols
                 // hidden and read-only.
                 if ((iDevice == null && this is IPinVariable) 
                     || (iDevice != null && iDevice is IDeviceInternal && ((IDeviceInternal)iDevice).SupportsAnalogAlarms)
-                    || ((DataType)iType == DataType.BOOL))
+                    || (iType == DataType.BOOL))
                 {
                     info = info.Clone();
                     info.CustomTypeConverter = new StringSelectConverterWithGetChoiceHandler(new GetStringChoicesHandler(GetAlarmDefinitionChoices), false);
@@ -2659,8 +2659,7 @@ namespace QuataTro.Config.Symbols
 		{
 			if (this.iHasEnumerations)
 			{
-				string retString = base.ConvertValueFromEnumToNumeric(sValue);
-				return retString;
+				return base.ConvertValueFromEnumToNumeric(sValue);
 			}
 			else if (this.iHasFSpecEnumerations)
 			{

@@ -37,8 +37,7 @@ namespace QuataTro.Config.Symbols
 			IVariable[] subset = new IVariable[names.Length];
 			for (int i = 0; i < names.Length; i++)
 			{
-				IVariable var = this[names[i]];
-				subset[i] = var;
+				subset[i] = this[names[i]];
 			}
 			return subset;
 		}
