@@ -70,11 +70,11 @@ namespace QuataTro.Config.Symbols
             AlarmStateDefinitionItem itemBadQuality = new AlarmStateDefinitionItem(AlarmParameter.BadQpv, this);
             m_AlarmParamDataDict.Add(AlarmParameter.BadQpv, itemBadQuality);
 
-            AlarmStateDefinitionItem itemVelocityMax = new AlarmStateDefinitionItem(AlarmParameter.HiHiHi, this);
-            m_AlarmParamDataDict.Add(AlarmParameter.HiHiHi, itemVelocityMax);
+            AlarmStateDefinitionItem itemHiHiHi = new AlarmStateDefinitionItem(AlarmParameter.HiHiHi, this);
+            m_AlarmParamDataDict.Add(AlarmParameter.HiHiHi, itemHiHiHi);
 
-            AlarmStateDefinitionItem itemVelocity = new AlarmStateDefinitionItem(AlarmParameter.LowLowLow, this);
-            m_AlarmParamDataDict.Add(AlarmParameter.LowLowLow, itemVelocity);
+            AlarmStateDefinitionItem itemLowLowLow = new AlarmStateDefinitionItem(AlarmParameter.LowLowLow, this);
+            m_AlarmParamDataDict.Add(AlarmParameter.LowLowLow, itemLowLowLow);
 
 
             AlarmStateDefinitionItem itemHiHi = new AlarmStateDefinitionItem(AlarmParameter.HiHi, this);

@@ -797,7 +797,7 @@ namespace QuataTro.Config.Symbols
 		/// <param name="checkEntryLimits"></param>
 		protected virtual void ValidateConvertedValue(string convValue, bool checkEntryLimits)
 		{
-			object doubleValue = iDataType.ParseInvariantValue(convValue);
+			object parsedValue = iDataType.ParseInvariantValue(convValue);
 			if (iDataType.IsNumeric)
 			{
 				// REAL values and both limits are compared as float. Casting the limits keeps them
@@ -809,7 +809,7 @@ namespace QuataTro.Config.Symbols
 					// Otherwise the low/high limits will allow calculated values of
 					// 3.40282347E+38 because the entry low/high value could be rounded up to to the
 					// limit of that data type.
-					float floatVal = (float) DataType.NumericValueToDouble(doubleValue);
+					float floatVal = (float) DataType.NumericValueToDouble(parsedValue);
 
 					if (checkEntryLimits)
 					{
@@ -828,7 +828,7 @@ namespace QuataTro.Config.Symbols
 				}
 				else
 				{
-					double db = DataType.NumericValueToDouble(doubleValue);
+					double db = DataType.NumericValueToDouble(parsedValue);
 					if (checkEntryLimits)
 					{
 						if (iHasEntryHighLimit && db > iEntryHighLimit)
@@ -867,8 +867,8 @@ namespace QuataTro.Config.Symbols
 		protected string ConvertInvariantValue(string sInvariantValue)
 		{
 			// maintain all precision so validation of range works
-			object doubleValue = iDataType.ParseInvariantValue(sInvariantValue);
-			return iDataType.ValueToString(doubleValue);
+			object parsedValue = iDataType.ParseInvariantValue(sInvariantValue);
+			return iDataType.ValueToString(parsedValue);
 		}
 
 		public string[] GetArrayValues(string value)

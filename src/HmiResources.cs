@@ -138,9 +138,9 @@ namespace QuataTro.Config.Symbols
 			bool found = false;
 			// Searching a snapshot lets a resource's search change the table without breaking the
 			// loop.
-			ArrayList otherKeys = new ArrayList(m_HmiResourcesHash.Count);
-			otherKeys.AddRange(m_HmiResourcesHash.Values);
-			foreach (HmiResource hmiResource in otherKeys)
+			ArrayList resourcesCopy = new ArrayList(m_HmiResourcesHash.Count);
+			resourcesCopy.AddRange(m_HmiResourcesHash.Values);
+			foreach (HmiResource hmiResource in resourcesCopy)
 			{
 				// |= makes sure every resource is searched, not just those before the first hit.
 				found |= hmiResource.Search(searchText, howTo, options, results);

@@ -531,20 +531,20 @@ namespace QuataTro.Config.Symbols
             QuataTro.Util.UndoRecord_PropertyChange urec = new QuataTro.Util.UndoRecord_PropertyChange(this, "");
 
             bool didOne = false;
-            string theString;
-            if (SearchResults.ReplaceString(this.Name, out theString, toBeReplaced, toReplaceWith, howTo, options))
+            string newName;
+            if (SearchResults.ReplaceString(this.Name, out newName, toBeReplaced, toReplaceWith, howTo, options))
             {
                 try
                 {
                     // A replacement that collides with an existing key is skipped silently and
                     // returns false instead of throwing.
-                    if (!m_ParentContainer.SoundList.ContainsKey(theString))
+                    if (!m_ParentContainer.SoundList.ContainsKey(newName))
                     {
                         PropertyModifiableInfo pmi = PropertyModifiableInfo.CheckModify("Name", this);
                         m_ParentContainer.SoundList.Remove(this.Name);
-                        urec.AddChangedValue("Name", this.Name, theString, pmi.ChangeLevel);
-                        this.Name = theString;
-                        m_ParentContainer.SoundList.Add(theString, this);
+                        urec.AddChangedValue("Name", this.Name, newName, pmi.ChangeLevel);
+                        this.Name = newName;
+                        m_ParentContainer.SoundList.Add(newName, this);
 
                         undoRecord = urec;
                         changeEffect = (ChangeEffectLevel)Math.Max((int)changeEffect, (int)pmi.ChangeLevel);

@@ -752,10 +752,10 @@ namespace QuataTro.Config.Symbols
 
             // With ModifiableOnly set, a field counts as a match only when it is editable. This
             // flag is passed to SearchString for each field.
-            bool actualOnly = ((options & SearchOptions.ModifiableOnly) == 0 ||
+            bool formatSpecModifiable = ((options & SearchOptions.ModifiableOnly) == 0 ||
                                GetPropertyModifiableInfo("FormatSpecification", false).Modifiable != Modifiable.No);
 
-            if (SearchResults.SearchString(searchText, this.iFormatSpecification, howTo, options, actualOnly))
+            if (SearchResults.SearchString(searchText, this.iFormatSpecification, howTo, options, formatSpecModifiable))
             {
                 results.Add(this);
                 return true;
@@ -763,10 +763,10 @@ namespace QuataTro.Config.Symbols
 
             if (!String.IsNullOrEmpty(this.iPlantArea))
             {
-                bool actualOnly2 = ((options & SearchOptions.ModifiableOnly) == 0 ||
+                bool plantAreaModifiable = ((options & SearchOptions.ModifiableOnly) == 0 ||
                                     GetPropertyModifiableInfo(PlantAreaKey, false).Modifiable != Modifiable.No);
 
-                if (SearchResults.SearchString(searchText, this.iPlantArea, howTo, options, actualOnly2))
+                if (SearchResults.SearchString(searchText, this.iPlantArea, howTo, options, plantAreaModifiable))
                 {
                     results.Add(this);
                     return true;
@@ -775,10 +775,10 @@ namespace QuataTro.Config.Symbols
 
 			if (!String.IsNullOrEmpty(this.iEgdPage))
 			{
-					bool actualOnly2 = ((options & SearchOptions.ModifiableOnly) == 0 ||
+					bool egdPageModifiable = ((options & SearchOptions.ModifiableOnly) == 0 ||
 									GetPropertyModifiableInfo(EgdPageKey, false).Modifiable != Modifiable.No);
 
-					if (SearchResults.SearchString(searchText, this.iEgdPage, howTo, options, actualOnly2))
+					if (SearchResults.SearchString(searchText, this.iEgdPage, howTo, options, egdPageModifiable))
 					{
 							results.Add(this);
 							return true;
@@ -787,10 +787,10 @@ namespace QuataTro.Config.Symbols
 
             if (!String.IsNullOrEmpty(this.iHmiResource))
             {
-                bool actualOnly2 = ((options & SearchOptions.ModifiableOnly) == 0 ||
+                bool hmiResourceModifiable = ((options & SearchOptions.ModifiableOnly) == 0 ||
                                     GetPropertyModifiableInfo(HmiResourceKey, false).Modifiable != Modifiable.No);
 
-                if (SearchResults.SearchString(searchText, this.iHmiResource, howTo, options, actualOnly2))
+                if (SearchResults.SearchString(searchText, this.iHmiResource, howTo, options, hmiResourceModifiable))
                 {
                     results.Add(this);
                     return true;
@@ -1113,9 +1113,9 @@ namespace QuataTro.Config.Symbols
             // the source.
             if (sym.iHasAttributes)
             {
-                foreach (SymAttribute newAttribute in sym.Attributes)
+                foreach (SymAttribute sourceAttribute in sym.Attributes)
                 {
-                    ((AttributeList)this.Attributes).Add((SymAttribute)newAttribute.Clone());
+                    ((AttributeList)this.Attributes).Add((SymAttribute)sourceAttribute.Clone());
                 }
             }
 
@@ -2493,21 +2493,21 @@ namespace QuataTro.Config.Symbols
             bool ret = true;
             ILocatable locatable = this;
 
-            double iLTtempDbval = iLongTermDeadband;
+            double longTermDeadband = iLongTermDeadband;
             // A long-term deadband of 0 or more needs an EGD page. Without a page, a device-less,
             // non-BOOL variable is also checked for a percent value up to 50 and for display
             // limits.
-            if (iLTtempDbval >= 0.0 && iEgdPage == "")
+            if (longTermDeadband >= 0.0 && iEgdPage == "")
             {
 				bldContext.ReportError(locatable.Location, ErrorType.Error,
                    string.Format(SymbolConfigResources.LTDeabandMissingEgdPage, iFullName));
                 ret = false;
                 if (iDataType != DataType.BOOL && iDevice == null)
                 {
-                    if (iLongTermDeadbandDefinition == DeadbandDefinition.PercentOfRange && iLTtempDbval > 50.0)
+                    if (iLongTermDeadbandDefinition == DeadbandDefinition.PercentOfRange && longTermDeadband > 50.0)
                     {
                         bldContext.ReportError(locatable.Location, ErrorType.Error,
-                            string.Format(SymbolConfigResources.LTDeadbandPercentOfRangeGreaterThanRange, m_Name, iLTtempDbval));
+                            string.Format(SymbolConfigResources.LTDeadbandPercentOfRangeGreaterThanRange, m_Name, longTermDeadband));
                         ret = false;
                     }
                     if (Double.IsNaN(iDisplayLow) && iFormatSpecification == String.Empty)
@@ -2525,19 +2525,19 @@ namespace QuataTro.Config.Symbols
                 }
             }
 
-            double iSTtempDbval = iShortTermDeadband;
+            double shortTermDeadband = iShortTermDeadband;
             // The short-term deadband is checked like the long-term one, but with a limit of 100
             // percent.
-            if (iSTtempDbval >= 0.0 && iEgdPage == "")
+            if (shortTermDeadband >= 0.0 && iEgdPage == "")
             {
 				bldContext.ReportError(locatable.Location, ErrorType.Error,
 						string.Format(SymbolConfigResources.STDeabandMissingEgdPage, iFullName));
                 ret = false;
                 if (iDataType != DataType.BOOL && iDevice == null && iShortTermDeadbandDefinition == DeadbandDefinition.PercentOfRange)
                 {
-                    if (iSTtempDbval > 100.0)
+                    if (shortTermDeadband > 100.0)
                     {
-                        bldContext.ReportError(locatable.Location, ErrorType.Error,string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, iSTtempDbval));
+                        bldContext.ReportError(locatable.Location, ErrorType.Error,string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, shortTermDeadband));
                         ret = false;
                     }
                     if (Double.IsNaN(iDisplayLow) && iFormatSpecification == String.Empty)
@@ -2566,16 +2566,16 @@ namespace QuataTro.Config.Symbols
                         ifspec = mysys.FormatSpecificationSets.GetFormatSpecification(this.iFormatSpecification);
                     }
 
-                    if (iLTtempDbval >= 0)
+                    if (longTermDeadband >= 0)
                     {
                         double displowval = GetFormatSpecDisplayLow(ifspec);
                         double disphighval = GetFormatSpecDisplayHigh(ifspec);
                         if (iLongTermDeadbandDefinition == DeadbandDefinition.PercentOfRange)
                         {
-                            if (iLTtempDbval > 50.0)
+                            if (longTermDeadband > 50.0)
                             {
                                 bldContext.ReportError(locatable.Location, ErrorType.Severe,
-                                    string.Format(SymbolConfigResources.LTDeadbandPercentOfRangeGreaterThanRange, m_Name, iLTtempDbval));
+                                    string.Format(SymbolConfigResources.LTDeadbandPercentOfRangeGreaterThanRange, m_Name, longTermDeadband));
                                 ret = false;
                             }
                             if (double.IsNaN(displowval))
@@ -2609,26 +2609,26 @@ namespace QuataTro.Config.Symbols
                                     ret = false;
                                 }
                             }
-                            else if (iLTtempDbval * 2.0 > displayrange)
+                            else if (longTermDeadband * 2.0 > displayrange)
                             {
                                 bldContext.ReportError(locatable.Location, ErrorType.Severe,
                                    string.Format(SymbolConfigResources.LTDeadbandGreaterThanRange, m_Name,
-                                   iLTtempDbval, displayrange));
+                                   longTermDeadband, displayrange));
                                 ret = false;
                             }
                         }
                     }
 
-                    iSTtempDbval = iShortTermDeadband;
-                    if (iSTtempDbval >= 0 && iShortTermDeadbandDefinition == DeadbandDefinition.PercentOfRange)
+                    shortTermDeadband = iShortTermDeadband;
+                    if (shortTermDeadband >= 0 && iShortTermDeadbandDefinition == DeadbandDefinition.PercentOfRange)
                     {
                         double displowval = GetFormatSpecDisplayLow(ifspec);
                         double disphighval = GetFormatSpecDisplayHigh(ifspec);
 
-                        if (iSTtempDbval > 100.0)
+                        if (shortTermDeadband > 100.0)
                         {
                             bldContext.ReportError(locatable.Location, ErrorType.Severe,
-                                string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, iSTtempDbval));
+                                string.Format(SymbolConfigResources.STDeadbandPercentOfRangeGreaterThanRange, m_Name, shortTermDeadband));
                             ret = false;
                         }
                         if (Double.IsNaN(displowval))
@@ -2955,15 +2955,15 @@ namespace QuataTro.Config.Symbols
                         searchConnection = new UndefinedVariable(myValue, searchList.UndefinedSymbols);
                     }
 
-                    Variable connectionTypeTest =  searchConnection as Variable;
-                    if (connectionTypeTest == null)
+                    Variable targetVariable =  searchConnection as Variable;
+                    if (targetVariable == null)
                     {
-                        InterfaceVariableSymbolList connectionTypeTest2 = searchConnection as InterfaceVariableSymbolList;
-                        if (connectionTypeTest2 != null)
+                        InterfaceVariableSymbolList interfacePinList = searchConnection as InterfaceVariableSymbolList;
+                        if (interfacePinList != null)
                         {
-                            connectionTypeTest = connectionTypeTest2.Variable;
+                            targetVariable = interfacePinList.Variable;
                         }
-                        if (connectionTypeTest == null)
+                        if (targetVariable == null)
                         {
                             // This connection type was not a recognized connection type.
                             throw new GEException(
@@ -2974,7 +2974,7 @@ namespace QuataTro.Config.Symbols
                     // The chain from the target is walked through ConnectedVariable. If it reaches
                     // this variable, the connection would form a cycle, so it is rejected before
                     // any link changes.
-                    for (IVariable test = connectionTypeTest; test != null; test = test.ConnectedVariable)
+                    for (IVariable test = targetVariable; test != null; test = test.ConnectedVariable)
                     {
                         if ((object)test == (object)this)
                         {
@@ -2984,11 +2984,11 @@ namespace QuataTro.Config.Symbols
                     }
                     // An existing variable is found with the given name; it is connected to a
                     // variable of type(auto) "Variable" or one of its derived types
-                    if (!object.ReferenceEquals(connectionTypeTest, m_Connection))
+                    if (!object.ReferenceEquals(targetVariable, m_Connection))
                     {
                         iConnection = "";
-                        connectionTypeTest.Connections.Add(this);
-                        m_Connection = connectionTypeTest;
+                        targetVariable.Connections.Add(this);
+                        m_Connection = targetVariable;
                     }
                     break;
             }
